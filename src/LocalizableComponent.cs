@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LocalizableComponent : MonoBehaviour
+{
+    public virtual void OnLanguageChanged()
+    {
+    }
+}
