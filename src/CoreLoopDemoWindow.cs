@@ -68,6 +68,7 @@ public class CoreLoopDemoWindow : CatQuest.UI.Window
     {
         m_Game = game;
         m_DamageTextPrefab = Resources.Load<Text>("Prefabs/UI/DamageFeedbackText");
+        m_CatEntity = new CatEntity();
 
         m_CharHpTexts[0].text = string.Format("Hp: {0}/{1}", 10, 10);
         m_CharHpTexts[1].text = string.Format("Hp: {0}/{1}", 10, 10);

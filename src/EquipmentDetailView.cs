@@ -2,6 +2,7 @@ using TMPro;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
+using CatQuest.GameInstance;
 
 /// <summary>
 /// Shows how a selected equipment piece would change hp, attack, defense and magic against what is

@@ -5,6 +5,7 @@ using UnityEngine.SocialPlatforms;
 using UniRx;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
+using CatQuest.GameInstance;
 
 public class GBSocialManager : MonoBehaviour {
 	public static GBSocialManager instance = null;

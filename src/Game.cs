@@ -10,6 +10,7 @@ using UnityEngine.Rendering;
 using Rewired;
 using System.Linq;
 using UniRx;
+using CatQuest.GameInstance;
 
 public class Game : MonoBehaviour {
 	#region Enums
@@ -177,7 +178,7 @@ public class Game : MonoBehaviour {
 		touchManager = GetComponentInChildren<TouchLayerManager>();
 		audioManager = GetComponentInChildren<AudioManager>();
 		effectManager = GetComponent<EffectManager>();
-		input = null;
+		input = GetComponent<InputHandler>() ?? gameObject.AddComponent<InputHandler>();
 		saveManager = gameObject.AddComponent<SaveManager>();
 		settings = new SystemSettings();
 		worldmapManager = GetComponent<WorldMapManager_v2>();

@@ -92,7 +92,7 @@ public class GuiSystem : MonoBehaviour
         // Back button, ignored during scene transitions. A minimap or inventory that is open is
         // closed first, minimap before inventory.
         stream.EventsOfType<AndroidAction>()
-            .Where(e => (e.type == AndroidAction.ActionType.QUIT) && !Game.instance.sceneManager.IsInTransition)
+            .Where(e => (e.type == AndroidAction.ActionType.BACK) && !Game.instance.sceneManager.IsInTransition)
             .Subscribe(e =>
             {
                 if (Game.instance.gameData.system.IsMinimapOpened)

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using Gardaro.UI;
+using CatQuest.UI;
 
 using CatQuest.Data.Static;
 

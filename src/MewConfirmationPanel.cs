@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
+using CatQuest.GameInstance;
 
 /// <summary>
 /// Confirmation dialog that also shows how many gameplay modifiers are on, with one icon per active

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UniRx;
 using DG.Tweening;
+using CatQuest.GameInstance;
 
 public class Player : MonoBehaviour, ICombatAnimationHandler, ICombatEntity
 {

@@ -1,6 +1,8 @@
+using System;
 using UnityEngine;
 using UniRx;
 using DG.Tweening;
+using CatQuest.UI.Panels;
 
 public class Title : MonoBehaviour
 {
@@ -63,6 +65,7 @@ public class Title : MonoBehaviour
         mobileMenu.OnNormalContinueSelect   += Menu_OnNormalContinueSelect;
         mobileMenu.OnMewNewGameSelect       += Menu_OnMewNewGameSelect;
         mobileMenu.OnMewContinueSelect      += Menu_OnMewContinueSelect;
+        mobileMenu.OnSettingsSelect         += Menu_OnSettingsSelect;
         
         if (string.Equals(Game.instance.saveManager.playerSaveObject.lastSave, SaveManager.SAVE_FILE_NAME, System.StringComparison.Ordinal))
         {

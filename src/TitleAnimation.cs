@@ -12,6 +12,6 @@ public class TitleAnimation : MonoBehaviour {
     /// Public so an animation event can call it by name.
     /// </summary>
     public void OnTitleAnimationEnd() {
-        script.StartGame();
+        script.StartGame(false);
     }
 }

@@ -62,6 +62,7 @@ public class Title_Menu_Console : TitleMenuBase
 
         leftArrow.OnButtonPress += LeftArrow_OnButtonPress;
         rightArrow.OnButtonPress += RightArrow_OnButtonPress;
+        Game.gameStream.EventsOfType<PlayerAction>().Subscribe(HandlePlayerAction).AddTo(subs);
 
         // Starts with no highlight for pointer users; the controller subscription below replaces
         // it when a controller is present.

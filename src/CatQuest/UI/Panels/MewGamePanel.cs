@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CatQuest.UI.Modal;
 using TMPro;
 using UnityEngine.UI;
 using UniRx;

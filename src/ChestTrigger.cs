@@ -1,0 +1,3 @@
+public class ChestTrigger : GameTrigger {
+	public ChestType type;
+}

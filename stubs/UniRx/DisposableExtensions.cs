@@ -1,0 +1,33 @@
+// Stand-in for UniRx.DisposableExtensions (plug-in UniRx): AddTo a collection adds and returns the
+// disposable; AddTo a component disposes it when that component's GameObject is destroyed.
+using System;
+using System.Collections.Generic;
+using UniRx.Triggers;
+using UnityEngine;
+
+namespace UniRx
+{
+	public static class DisposableExtensions
+	{
+		public static T AddTo<T>(this T disposable, ICollection<IDisposable> container) where T : IDisposable
+		{
+			container.Add(disposable);
+			return disposable;
+		}
+
+		public static T AddTo<T>(this T disposable, Component gameObjectComponent) where T : IDisposable
+		{
+			if (gameObjectComponent == null || gameObjectComponent.gameObject == null)
+			{
+				disposable.Dispose();
+				return disposable;
+			}
+			var gameObject = gameObjectComponent.gameObject;
+			var trigger = gameObject.GetComponent<ObservableDestroyTrigger>();
+			if (trigger == null)
+				trigger = gameObject.AddComponent<ObservableDestroyTrigger>();
+			trigger.AddDisposableOnDestroy(disposable);
+			return disposable;
+		}
+	}
+}

@@ -1,0 +1,49 @@
+// Stand-in for UnityEngine.Component (engine): something attached to a GameObject.
+using System;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject m_GameObject;
+
+		// Lifecycle state kept by the stand-in (see Lifecycle).
+		internal bool m_Awoken;        // Awake sent
+		internal bool m_EnabledState;  // OnEnable sent and not yet OnDisable
+		internal bool m_Started;       // Start sent
+
+		public GameObject gameObject { get { return m_GameObject; } }
+		public Transform transform { get { return m_GameObject != null ? m_GameObject.m_Transform : null; } }
+
+		internal override string GetName() { return m_GameObject != null ? m_GameObject.name : base.GetName(); }
+		internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.name = value; else base.SetName(value); }
+
+		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
+		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
+		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(false); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
+		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
+	}
+
+	// Stand-in for UnityEngine.Behaviour (engine): a component that can be enabled; MonoBehaviours get OnEnable/OnDisable on change.
+	public class Behaviour : Component
+	{
+		internal bool m_Enabled = true;
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set
+			{
+				if (m_Enabled == value) return;
+				m_Enabled = value;
+				Lifecycle.Refresh(this);
+			}
+		}
+
+		public bool isActiveAndEnabled { get { return m_EnabledState; } }
+	}
+}

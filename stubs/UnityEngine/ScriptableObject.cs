@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.ScriptableObject (engine): a data object; CreateInstance fills serialized fields and sends Awake/OnEnable.
+using System;
+
+namespace UnityEngine
+{
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Serializer.Fill(so);
+			Lifecycle.Send(so, "Awake");
+			Lifecycle.Send(so, "OnEnable");
+			return so;
+		}
+	}
+}
