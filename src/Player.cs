@@ -564,15 +564,12 @@ public class Player : MonoBehaviour, ICombatAnimationHandler, ICombatEntity
                 // Raising the level first fires the level subscription, which already sets the
                 // base stats and refills health and mana. The stats recomputed below are used for
                 // the event payload.
-                ++progression.level.Value;
-                progression.xp.Value = v - xpToNextLevel;
-
-                int newLevel = progression.level.Value;
-                // These are read after the level change above, so they already hold the new
-                // level's values rather than the old ones.
                 int oldHealth = playerData.combat.hp.baseValue;
                 int oldAttack = playerData.combat.attack.baseValue;
                 int oldMagic = playerData.combat.magic.baseValue;
+                ++progression.level.Value;
+
+                int newLevel = progression.level.Value;
                 GameValues.PlayerStats stats = Game.instance.staticGameData.values.playerStats;
                 int health = Formula.GetStatValue(stats.baseHealth, stats.healthMultiplierPerLevel, newLevel);
                 int attack = Formula.GetStatValue(stats.baseAttack, stats.attackMultiplierPerLevel, newLevel);
@@ -594,6 +591,8 @@ public class Player : MonoBehaviour, ICombatAnimationHandler, ICombatEntity
                     }
                 });
                 Game.gameStream.Publish(new SaveEvent { type = SaveEvent.EventType.LEVELED_UP });
+                // The carry-over comes last, so the next level's step runs after this one is done.
+                progression.xp.Value = v - xpToNextLevel;
             }
         });
 

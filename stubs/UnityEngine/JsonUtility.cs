@@ -154,7 +154,8 @@ namespace UnityEngine
 				property.PropertyName = field.Name;
 				property.Readable = property.Writable = true;
 				property.ValueProvider = new FieldValue(field);
-				if (ElementType(field.FieldType) != null)
+				// Replace, not reuse: a null nested class is read into a new instance that is then set on the field.
+				if (ElementType(field.FieldType) != null || (field.FieldType.IsClass && field.FieldType != typeof(string) && !typeof(Object).IsAssignableFrom(field.FieldType)))
 					property.ObjectCreationHandling = ObjectCreationHandling.Replace;
 				if (typeof(Object).IsAssignableFrom(field.FieldType))
 					property.Converter = AssetPathConverter.Instance;

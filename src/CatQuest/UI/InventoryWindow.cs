@@ -58,6 +58,10 @@ namespace CatQuest.UI
 
 			gameObject.SetActive(false);
 			Game.instance.gameData.system.IsInventoryOpened = false;
+			// Closing lasts until the next frame, so the back press that closed it doesn't also pause.
+			Game.instance.gameData.system.IsInventoryClosing = true;
+			Observable.Timer(System.TimeSpan.Zero, Scheduler.MainThreadIgnoreTimeScale)
+				.Subscribe(_ => Game.instance.gameData.system.IsInventoryClosing = false);
 			Game.gameStream.Publish(new PlayerEvent { type = PlayerEvent.EventType.CLOSED_INVENTORY });
 		}
 
