@@ -25,7 +25,8 @@ public class GBSocialManager : MonoBehaviour {
         "ACHIEVEMENT_ID_PLACEHOLDER_09",
         "ACHIEVEMENT_ID_PLACEHOLDER_10",
         "ACHIEVEMENT_ID_PLACEHOLDER_11",
-        "ACHIEVEMENT_ID_PLACEHOLDER_12"
+        "ACHIEVEMENT_ID_PLACEHOLDER_12",
+        "ACHIEVEMENT_ID_PLACEHOLDER_13"
 	};
 
     /// <summary>

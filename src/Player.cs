@@ -590,9 +590,10 @@ public class Player : MonoBehaviour, ICombatAnimationHandler, ICombatEntity
                         newMagic = magic
                     }
                 });
-                Game.gameStream.Publish(new SaveEvent { type = SaveEvent.EventType.LEVELED_UP });
-                // The carry-over comes last, so the next level's step runs after this one is done.
+                // The carry-over comes after the event, so the next level's step runs after this
+                // one is done, and before the save, so the save holds the xp left over.
                 progression.xp.Value = v - xpToNextLevel;
+                Game.gameStream.Publish(new SaveEvent { type = SaveEvent.EventType.LEVELED_UP });
             }
         });
 

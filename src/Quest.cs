@@ -52,8 +52,8 @@ public class Quest {
 		questId = data.questId;
 		title = data.title;
 		type = (QuestType)Enum.Parse(typeof(QuestType), data.type);
-		reward = data.reward ?? new Reward();
-		prereq = data.prereq ?? new Prereq();
+		reward = data.reward;
+		prereq = data.prereq;
 	}
 
 	public string id { get { return questId; } }
@@ -65,10 +65,6 @@ public class Quest {
 
 	public bool isUnlocked {
 		get {
-			if(prereq.quests == null) {
-				return true;
-			}
-
 			ReactiveCollection<string> completed = Game.instance.gameData.player.meta.questsCompleted;
 			foreach(string quest in prereq.quests) {
 				if(!completed.Contains(quest)) {

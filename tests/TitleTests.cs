@@ -88,7 +88,7 @@ public static class Ui
 	{
 		var root = new GameObject("Title");
 		root.SetActive(false);
-		s_Title = Fill(root.AddComponent<Title>());
+		Fill(s_Title = root.AddComponent<Title>());
 		BootScene.Set(Get<SettingsPanel>(s_Title, "settingsPanel"), "languageSelectPanel", Get<LanguageSelectPanel>(s_Title, "languageSelectPanel"));
 		foreach (var f in new[] { "mewGamePanel", "confirmationPanel", "messagePanel" }) Get<Component>(s_Title, f).gameObject.SetActive(false);
 		Get<GameObject>(Get<SettingsPanel>(s_Title, "settingsPanel"), "creditsPage").SetActive(false);
