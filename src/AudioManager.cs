@@ -14,7 +14,6 @@ public class AudioManager : MonoBehaviour {
 	/// </summary>
 	public class AudioHandle {
 		public string id;
-		public AudioClip clip;
 		public float volume = 1f;
 		public bool isPlaying = true;
 		internal float fadeTarget = 1f;
@@ -95,7 +94,7 @@ public class AudioManager : MonoBehaviour {
 	}
 
 	AudioHandle Play(string id) {
-		return new AudioHandle { id = id, clip = Resources.Load<AudioClip>("Audio/" + id) };
+		return new AudioHandle { id = id };
 	}
 
 	/// <summary>

@@ -4,8 +4,8 @@ using BehaviourTree;
 
 /// <summary>
 /// Builds a behaviour tree by chaining calls: Sequence, Selector and Invert open a node that takes
-/// the nodes after it as children until its End; Condition and Do add a leaf to the open node.
-/// Build gives the first node opened, the root.
+/// the nodes after it as children until its End; Condition and Do add a leaf to the open node (the
+/// name only labels the call). Build gives the first node opened, the root.
 /// </summary>
 public class BTBuilder
 {
@@ -33,12 +33,12 @@ public class BTBuilder
 	}
 
 	public BTBuilder Condition(string name, Func<BTState, bool> test) {
-		Add(new BTCondition(name, test));
+		Add(new BTCondition(test));
 		return this;
 	}
 
 	public BTBuilder Do(string name, Func<BTState, BTStatus> action) {
-		Add(new BTAction(name, action));
+		Add(new BTAction(action));
 		return this;
 	}
 

@@ -4,18 +4,12 @@ using UnityEngine;
 /// Holds the world camera for the parts that map screen points to the world (the touch layers).
 /// </summary>
 public class CameraController : MonoBehaviour {
-	[SerializeField] Camera m_Camera = null;
-
-	public Camera worldCamera {
-		get { return m_Camera; }
-	}
+	public Camera worldCamera { get; private set; }
 
 	/// <summary>
-	/// Takes the game's world camera unless one was set in the scene.
+	/// Takes the game's world camera.
 	/// </summary>
 	public void Initialize() {
-		if(!m_Camera) {
-			m_Camera = Game.instance.worldCamera;
-		}
+		worldCamera = Game.instance.worldCamera;
 	}
 }

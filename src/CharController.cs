@@ -12,9 +12,7 @@ public class CharController : MonoBehaviour {
 
 	public void SetColorAlpha(float alpha) {
 		foreach (var spriteRenderer in GetComponentsInChildren<SpriteRenderer>(true)) {
-			var color = spriteRenderer.color;
-			color.a = alpha;
-			spriteRenderer.color = color;
+			spriteRenderer.SetAlpha(alpha);
 		}
 	}
 

@@ -12,6 +12,5 @@ public enum ChestType {
 /// Which set of rewards a chest draws from.
 /// </summary>
 public enum ChestPool {
-	Normal,
-	Rare
+	Normal
 }

@@ -32,8 +32,6 @@ public class ConfirmationPanel : UIPanel {
 	public void SetData(string title, string confirmation, Buttons buttons) {
 		m_Title.text = title;
 		m_Confirmation.text = confirmation;
-		m_YesButton.gameObject.SetActive(buttons == Buttons.YES_NO);
-		m_NoButton.gameObject.SetActive(buttons == Buttons.YES_NO);
 	}
 
 	public new void Show() {

@@ -37,17 +37,10 @@ public class IconText : MonoBehaviour {
 
 	/// <summary>
 	/// Counts the number shown now up (or down) to value over duration while the color goes from
-	/// fromColor to toColor. A value that is not a number is set at once in toColor.
+	/// fromColor to toColor.
 	/// </summary>
 	public void SetTextAnimated(string value, float duration, Color fromColor, Color toColor) {
-		int target;
-		if (!int.TryParse(value, out target)) {
-			SetText(value);
-			text.color = toColor;
-			return;
-		}
-
-		AnimationUtils.AnimateText(ref text, target, duration, 0f, fromColor, toColor);
+		AnimationUtils.AnimateText(ref text, int.Parse(value), duration, 0f, fromColor, toColor);
 	}
 
 	public void Set(Sprite sprite, string value) {

@@ -138,14 +138,7 @@ public static class SaveUtil {
 		string json = JsonUtility.ToJson(saveObject);
 		saveObject.hash = hash;
 
-		using(SHA256 sha = SHA256.Create()) {
-			byte[] bytes = sha.ComputeHash(Encoding.UTF8.GetBytes(json + saveObject.salt));
-			StringBuilder hex = new StringBuilder(bytes.Length * 2);
-			foreach(byte b in bytes) {
-				hex.Append(b.ToString("x2"));
-			}
-			return hex.ToString();
-		}
+		return Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(json + saveObject.salt)));
 	}
 
 	internal static bool IsValid(BaseSaveObject saveObject) {

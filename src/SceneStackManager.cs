@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// Changes scenes by name from the scene list (Resources/Scenes: name, type, level). A change
@@ -17,12 +16,6 @@ public class SceneStackManager : MonoBehaviour {
 		public SceneType type;
 		public int level;
 	}
-
-	/// <summary>
-	/// Optional full-screen image; a change given a colour fades it in before and out after.
-	/// </summary>
-	[SerializeField] Image m_Fade = null;
-	[SerializeField] float m_FadeTime = 0.5f;
 
 	Dictionary<string, SceneInfo> m_Scenes = new Dictionary<string, SceneInfo>();
 
@@ -55,17 +48,20 @@ public class SceneStackManager : MonoBehaviour {
 		return info;
 	}
 
+	/// <summary>
+	/// color is the colour of the fade around the change, which this scene set-up has no image for.
+	/// </summary>
 	public void ChangeScene(string name, Color? color = null, Action<float> progress = null) {
 		SceneInfo info = GetSceneInfo(name);
 		if(info != null) {
-			StartCoroutine(Transition(info, LoadSceneMode.Single, color, progress));
+			StartCoroutine(Transition(info, LoadSceneMode.Single, progress));
 		}
 	}
 
 	public void PushScene(string name, Color? color = null, Action<float> progress = null) {
 		SceneInfo info = GetSceneInfo(name);
 		if(info != null) {
-			StartCoroutine(Transition(info, LoadSceneMode.Additive, color, progress));
+			StartCoroutine(Transition(info, LoadSceneMode.Additive, progress));
 		}
 	}
 
@@ -73,12 +69,8 @@ public class SceneStackManager : MonoBehaviour {
 		ChangeScene(GardaroConstants.SystemScene);
 	}
 
-	IEnumerator Transition(SceneInfo info, LoadSceneMode mode, Color? color, Action<float> progress) {
+	IEnumerator Transition(SceneInfo info, LoadSceneMode mode, Action<float> progress) {
 		IsInTransition = true;
-		bool fade = color.HasValue && m_Fade != null;
-		if(fade) {
-			yield return StartCoroutine(Fade(color.Value, 0f, 1f));
-		}
 
 		// Loading runs 0..0.9 and what is above is activation, so progress is reported below 0.9
 		// while loading and once as 1 when done.
@@ -96,23 +88,9 @@ public class SceneStackManager : MonoBehaviour {
 
 		// One frame so the new scene's objects run Start and subscribe before it is announced.
 		yield return null;
-		if(fade) {
-			yield return StartCoroutine(Fade(color.Value, 1f, 0f));
-		}
 
 		IsInTransition = false;
 		Game.gameStream.Publish(new SceneEvent { type = SceneEvent.EventType.Entered });
 		Game.gameStream.Publish(new SystemEvent { type = SystemEvent.EventType.SCENE_ACTIVATED });
-	}
-
-	IEnumerator Fade(Color color, float from, float to) {
-		for(float t = 0f; t < m_FadeTime; t += Time.unscaledDeltaTime) {
-			color.a = Mathf.Lerp(from, to, t / m_FadeTime);
-			m_Fade.color = color;
-			yield return null;
-		}
-
-		color.a = to;
-		m_Fade.color = color;
 	}
 }

@@ -7,11 +7,9 @@ namespace BehaviourTree
 	/// </summary>
 	public class BTAction : IBTNode
 	{
-		public readonly string name;
 		readonly Func<BTState, BTStatus> m_Action;
 
-		public BTAction(string name, Func<BTState, BTStatus> action) {
-			this.name = name;
+		public BTAction(Func<BTState, BTStatus> action) {
 			m_Action = action;
 		}
 

@@ -7,11 +7,9 @@ namespace BehaviourTree
 	/// </summary>
 	public class BTCondition : IBTNode
 	{
-		public readonly string name;
 		readonly Func<BTState, bool> m_Test;
 
-		public BTCondition(string name, Func<BTState, bool> test) {
-			this.name = name;
+		public BTCondition(Func<BTState, bool> test) {
 			m_Test = test;
 		}
 

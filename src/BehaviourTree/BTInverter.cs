@@ -7,9 +7,6 @@ namespace BehaviourTree
 	public class BTInverter : BTComposite
 	{
 		public override BTStatus Update(BTState state) {
-			if (children.Count == 0) {
-				return BTStatus.Failure;
-			}
 			BTStatus status = children[0].Update(state);
 			if (status == BTStatus.Success) {
 				return BTStatus.Failure;

@@ -8,9 +8,7 @@ namespace UniRx
 	public static class ObservableExtensions
 	{
 		public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext) { return RxSubscribe.Subscribe(source, onNext); }
-		public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError) { return RxSubscribe.Subscribe(source, onNext, onError); }
 		public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action onCompleted) { return RxSubscribe.Subscribe(source, onNext, onCompleted); }
-		public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError, Action onCompleted) { return RxSubscribe.Subscribe(source, onNext, onError, onCompleted); }
 
 		public static IDisposable SubscribeWithState<T, TState>(this IObservable<T> source, TState state, Action<T, TState> onNext)
 		{

@@ -15,8 +15,6 @@ namespace UniRx
 		[NonSerialized]
 		Subject<int> countChanged;
 
-		public ReactiveDictionary() : this(new Dictionary<TKey, TValue>()) { }
-
 		public ReactiveDictionary(Dictionary<TKey, TValue> innerDictionary)
 		{
 			inner = innerDictionary;
@@ -41,14 +39,6 @@ namespace UniRx
 		{
 			inner.Add(key, value);
 			NotifyCount();
-		}
-
-		public bool Remove(TKey key)
-		{
-			if (!inner.Remove(key))
-				return false;
-			NotifyCount();
-			return true;
 		}
 
 		public void Clear()

@@ -95,7 +95,6 @@ namespace UniRx
 	public class Vector3ReactiveProperty : ReactiveProperty<Vector3>
 	{
 		public Vector3ReactiveProperty() { }
-		public Vector3ReactiveProperty(Vector3 initialValue) : base(initialValue) { }
 	}
 
 	// Inspector-only range for a reactive property field.

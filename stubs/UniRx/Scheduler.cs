@@ -9,10 +9,7 @@ using RxScheduler = System.Reactive.Concurrency.IScheduler;
 
 namespace UniRx
 {
-	public interface IScheduler
-	{
-		DateTimeOffset Now { get; }
-	}
+	public interface IScheduler { }
 
 	public static class Scheduler
 	{

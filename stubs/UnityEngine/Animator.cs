@@ -8,8 +8,6 @@ namespace UnityEngine
 {
 	public class Animator : Behaviour
 	{
-		static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
-
 		readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
 		readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
 		readonly HashSet<int> m_Triggers = new HashSet<int>();
@@ -27,10 +25,7 @@ namespace UnityEngine
 				for (int k = 0; k < 8; k++)
 					crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
 			}
-			int hash = (int)~crc;
-			lock (s_Names)
-				s_Names[hash] = name;
-			return hash;
+			return (int)~crc;
 		}
 
 		public void SetBool(int id, bool value) { m_Bools[id] = value; }
@@ -42,8 +37,6 @@ namespace UnityEngine
 		public void SetFloat(int id, float value) { m_Floats[id] = value; }
 
 		public float GetFloat(int id) { return m_Floats.TryGetValue(id, out var v) ? v : 0f; }
-
-		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
 
 		public void SetTrigger(int id) { m_Triggers.Add(id); }
 
@@ -62,12 +55,6 @@ namespace UnityEngine
 		public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return m_State; }
-
-		internal static string NameOf(int hash)
-		{
-			lock (s_Names)
-				return s_Names.TryGetValue(hash, out var name) ? name : null;
-		}
 	}
 
 	public struct AnimatorStateInfo
@@ -77,13 +64,8 @@ namespace UnityEngine
 
 		internal AnimatorStateInfo(int hash, float normalizedTime) { m_Hash = hash; m_NormalizedTime = normalizedTime; }
 
-		public int shortNameHash { get { return m_Hash; } }
-
 		public float normalizedTime { get { return m_NormalizedTime; } }
 
 		public bool IsName(string name) { return Animator.StringToHash(name) == m_Hash; }
-
-		// Stand-in read: the state's name when it was hashed here, else null.
-		public string name { get { return Animator.NameOf(m_Hash); } }
 	}
 }

@@ -7,13 +7,8 @@ namespace UnityEngine
 	public enum RuntimePlatform
 	{
 		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
 		WindowsEditor = 7,
-		IPhonePlayer = 8,
 		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16,
 	}
 
 	public static class Application
@@ -25,11 +20,6 @@ namespace UnityEngine
 		public static event LogCallback logMessageReceived;
 
 		public static RuntimePlatform platform { get { return s_Platform; } }
-
-		public static bool isEditor
-		{
-			get { return s_Platform == RuntimePlatform.OSXEditor || s_Platform == RuntimePlatform.WindowsEditor || s_Platform == RuntimePlatform.LinuxEditor; }
-		}
 
 		// The env var PERSISTENT_DATA_PATH, else persistent/ in the working directory; created on demand.
 		public static string persistentDataPath

@@ -47,12 +47,8 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		readonly Shader m_Shader;
-
 		internal Material() { }
 
-		public Material(Shader shader) { m_Shader = shader; name = shader ? shader.name : ""; }
-
-		public Shader shader { get { return m_Shader; } }
+		public Material(Shader shader) { name = shader ? shader.name : ""; }
 	}
 }

@@ -8,8 +8,6 @@ namespace UnityEngine
 {
 	public enum TransparencySortMode
 	{
-		Default = 0,
-		Perspective = 1,
 		Orthographic = 2,
 	}
 
@@ -23,8 +21,6 @@ namespace UnityEngine
 		OpaqueSortMode m_OpaqueSortMode;
 
 		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
-
-		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
 
 		// Width over height of the view: the pixel size's until set.
 		public float aspect

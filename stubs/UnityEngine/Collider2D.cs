@@ -12,8 +12,6 @@ namespace UnityEngine
 
 		public Collider2D() { s_All.Add(this); }
 
-		public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
-
 		public bool IsTouching(Collider2D collider) { return Physics2D.Touching(this, collider); }
 
 		public bool IsTouchingLayers(int layerMask)
@@ -57,12 +55,10 @@ namespace UnityEngine
 	{
 		NeverSleep = 0,
 		StartAwake = 1,
-		StartAsleep = 2,
 	}
 
 	public enum CollisionDetectionMode2D
 	{
-		Discrete = 0,
 		Continuous = 1,
 	}
 

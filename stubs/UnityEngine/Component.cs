@@ -19,7 +19,6 @@ namespace UnityEngine
 		internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.name = value; else base.SetName(value); }
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }

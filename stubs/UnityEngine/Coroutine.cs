@@ -29,7 +29,7 @@ namespace UnityEngine
 	// Host plumbing for the stand-ins that make operations (Resources.LoadAsync, SceneManager.LoadSceneAsync):
 	//  - every AsyncOperation made is pending until finished;
 	//  - `step`, if set, is called once per frame by the frame loop (before coroutines) while pending; returning true
-	//    finishes the operation (isDone, progress 1, `completed` raised). It can set `progress` as it goes and read
+	//    finishes the operation (isDone, progress 1). It can set `progress` as it goes and read
 	//    `allowSceneActivation`;
 	//  - `Finish()` (or setting isDone = true) finishes it at once from anywhere.
 	public class AsyncOperation : YieldInstruction
@@ -37,7 +37,6 @@ namespace UnityEngine
 		static readonly List<AsyncOperation> s_Pending = new List<AsyncOperation>();
 
 		internal Func<bool> step;
-		Action<AsyncOperation> m_Completed;
 
 		internal AsyncOperation() { allowSceneActivation = true; s_Pending.Add(this); }
 
@@ -47,14 +46,6 @@ namespace UnityEngine
 		public bool isDone { get { return m_IsDone; } internal set { if (value) Finish(); else m_IsDone = false; } }
 		public float progress { get; internal set; }
 		public bool allowSceneActivation { get; set; }
-		public int priority { get; set; }
-
-		// Raised when the operation finishes; a handler added after that is called at once.
-		public event Action<AsyncOperation> completed
-		{
-			add { if (isDone) value(this); else m_Completed += value; }
-			remove { m_Completed -= value; }
-		}
 
 		internal void Finish()
 		{
@@ -62,11 +53,6 @@ namespace UnityEngine
 			s_Pending.Remove(this);
 			progress = 1f;
 			m_IsDone = true;
-			Action<AsyncOperation> handler = m_Completed;
-			m_Completed = null;
-			if (handler == null) return;
-			try { handler(this); }
-			catch (Exception e) { Debug.LogException(e); }
 		}
 
 		internal static void StepAll()
@@ -150,17 +136,6 @@ namespace UnityEngine
 			if (!co.m_Done) return;
 			foreach (Coroutine parent in s_All.ToArray())
 				if (!parent.m_Done && parent.m_Wait == co) Resume(parent);
-		}
-
-		internal static void Stop(MonoBehaviour owner, Coroutine co)
-		{
-			if (co != null && co.m_Owner == owner) co.m_Done = true;
-		}
-
-		internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine co in s_All)
-				if (co.m_Owner == owner && co.m_Routine == routine) co.m_Done = true;
 		}
 
 		internal static void StopAll(MonoBehaviour owner)

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
 	public interface ILogHandler
 	{
@@ -15,26 +15,18 @@ namespace UnityEngine
 	public interface ILogger : ILogHandler
 	{
 		ILogHandler logHandler { get; set; }
-		bool logEnabled { get; set; }
-		void Log(LogType logType, object message);
-		void Log(LogType logType, object message, Object context);
 	}
 
 	public static class Debug
 	{
 		static readonly DebugLogger s_Logger = new DebugLogger();
 
-		public static ILogger unityLogger { get { return s_Logger; } }
 		public static ILogger logger { get { return s_Logger; } }
 
 		public static void Log(object message) { s_Logger.Log(LogType.Log, message); }
-		public static void Log(object message, Object context) { s_Logger.Log(LogType.Log, message, context); }
-		public static void LogFormat(string format, params object[] args) { s_Logger.LogFormat(LogType.Log, null, format, args); }
 		public static void LogWarning(object message) { s_Logger.Log(LogType.Warning, message); }
-		public static void LogWarning(object message, Object context) { s_Logger.Log(LogType.Warning, message, context); }
 		public static void LogWarningFormat(string format, params object[] args) { s_Logger.LogFormat(LogType.Warning, null, format, args); }
 		public static void LogError(object message) { s_Logger.Log(LogType.Error, message); }
-		public static void LogError(object message, Object context) { s_Logger.Log(LogType.Error, message, context); }
 		public static void LogErrorFormat(string format, params object[] args) { s_Logger.LogFormat(LogType.Error, null, format, args); }
 		public static void LogException(Exception exception) { s_Logger.LogException(exception, null); }
 		public static void LogException(Exception exception, Object context) { s_Logger.LogException(exception, context); }
@@ -49,24 +41,22 @@ namespace UnityEngine
 		internal static readonly DefaultLogHandler s_Default = new DefaultLogHandler();
 
 		public ILogHandler logHandler { get; set; } = s_Default;
-		public bool logEnabled { get; set; } = true;
 
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
-		public void Log(LogType logType, object message) { Log(logType, message, null); }
-		public void Log(LogType logType, object message, Object context)
+		public void Log(LogType logType, object message)
 		{
-			if (logEnabled) logHandler.LogFormat(logType, context, "{0}", Text(message));
+			logHandler.LogFormat(logType, null, "{0}", Text(message));
 		}
 
 		public void LogFormat(LogType logType, Object context, string format, params object[] args)
 		{
-			if (logEnabled) logHandler.LogFormat(logType, context, format, args);
+			logHandler.LogFormat(logType, context, format, args);
 		}
 
 		public void LogException(Exception exception, Object context)
 		{
-			if (logEnabled) logHandler.LogException(exception, context);
+			logHandler.LogException(exception, context);
 		}
 	}
 

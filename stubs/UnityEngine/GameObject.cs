@@ -15,8 +15,6 @@ namespace UnityEngine
 		internal bool m_IsAssetRoot;       // Host.NewPrefab: this tree gets no lifecycle messages
 		internal bool m_DontDestroyOnLoad;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -25,11 +23,6 @@ namespace UnityEngine
 			t.m_GameObject = this;
 			m_Transform = t;
 			m_Components.Add(t);
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		public GameObject gameObject { get { return this; } }
@@ -77,8 +70,7 @@ namespace UnityEngine
 				return m_Transform;
 			}
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (r != null && GetComponent(r) == null) AddComponent(r);
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_GameObject = this;
 			m_Components.Add(c);
@@ -128,8 +120,6 @@ namespace UnityEngine
 				if (!c.m_Destroyed && c is T t) list.Add(t);
 			return list.ToArray();
 		}
-
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{

@@ -136,8 +136,5 @@ namespace UnityEngine
 		public static void RegisterPrefab(string path, Object prefab) { s_Prefabs[path] = prefab; }
 
 		internal static bool TryGetPrefab(string path, out Object prefab) { return s_Prefabs.TryGetValue(path, out prefab); }
-
-		// Collision messages (Physics2D stand-in): every script on the object gets name(arg) (or name()).
-		internal static void SendMessageToComponents(GameObject go, string name, object arg) { Lifecycle.SendToComponents(go, name, arg); }
 	}
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
 		static readonly bool[] s_MouseHeld = new bool[3];
 		static readonly bool[] s_MouseDown = new bool[3];
 		static readonly bool[] s_MouseUp = new bool[3];
@@ -15,11 +14,7 @@ namespace UnityEngine
 		internal static Vector3 s_MousePosition;
 		internal static string[] s_JoystickNames = new string[0];
 
-		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-		public static bool anyKey { get { return s_Held.Count > 0 || s_MouseHeld[0] || s_MouseHeld[1] || s_MouseHeld[2]; } }
-		public static bool anyKeyDown { get { return s_Down.Count > 0 || s_MouseDown[0] || s_MouseDown[1] || s_MouseDown[2]; } }
 
 		public static bool GetMouseButton(int button) { return Valid(button) && s_MouseHeld[button]; }
 		public static bool GetMouseButtonDown(int button) { return Valid(button) && s_MouseDown[button]; }
@@ -33,7 +28,7 @@ namespace UnityEngine
 		internal static void SetKey(KeyCode key, bool down)
 		{
 			if (down) { if (s_Held.Add(key)) s_Down.Add(key); }
-			else if (s_Held.Remove(key)) s_Up.Add(key);
+			else s_Held.Remove(key);
 		}
 
 		internal static void SetMouseButton(int button, bool down)
@@ -47,7 +42,6 @@ namespace UnityEngine
 		internal static void ClearFrameFlags()
 		{
 			s_Down.Clear();
-			s_Up.Clear();
 			for (int i = 0; i < 3; i++) s_MouseDown[i] = s_MouseUp[i] = false;
 		}
 

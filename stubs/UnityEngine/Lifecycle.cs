@@ -121,14 +121,6 @@ namespace UnityEngine
 				if (mb.m_EnabledState && !mb.m_Destroyed) Send(mb, message, args);
 		}
 
-		// Collision messages and the like: every script on the object, enabled or not (as the engine sends them).
-		internal static void SendToComponents(GameObject go, string name, object arg)
-		{
-			if (!Object.IsAlive(go) || !go.isLive) return;
-			foreach (Component c in go.m_Components.ToArray())
-				if (c is MonoBehaviour && !c.m_Destroyed) Send(c, name, arg);
-		}
-
 		internal static void Destroy(Object obj, float t)
 		{
 			if (!Object.IsAlive(obj)) return;

@@ -16,9 +16,5 @@ namespace UnityEngine
 			}
 			return CoroutineRunner.Start(this, routine);
 		}
-
-		public void StopCoroutine(Coroutine routine) { CoroutineRunner.Stop(this, routine); }
-		public void StopCoroutine(IEnumerator routine) { CoroutineRunner.Stop(this, routine); }
-		public void StopAllCoroutines() { CoroutineRunner.StopAll(this); }
 	}
 }

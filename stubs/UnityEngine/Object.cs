@@ -22,8 +22,6 @@ namespace UnityEngine
 
 		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID() { return m_InstanceID; }
-
 		// A copied object (Instantiate of an asset) gets its own identity.
 		internal void ResetIdentity()
 		{
@@ -84,11 +82,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
 		{
 			return (T)Cloner.Instantiate(original, parent, true, worldPositionStays);
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Instantiate(original, null, false, false);
 		}
 
 		// Queued: OnDisable/OnDestroy run at the end of the frame (or after t seconds of scaled time).

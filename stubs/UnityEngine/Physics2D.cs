@@ -71,10 +71,7 @@ namespace UnityEngine
 						continue;
 				}
 				var centroid = origin + dir * t;
-				var normal = (centroid - center).normalized;
-				if (normal == Vector2.zero)
-					normal = -dir;
-				hits.Add(new RaycastHit2D(c, centroid, center + normal * c.worldRadius, normal, t));
+				hits.Add(new RaycastHit2D(centroid, t));
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
 			int n = Math.Min(hits.Count, results.Length);
@@ -94,7 +91,7 @@ namespace UnityEngine
 				if (!Touching(collider, other))
 					continue;
 				var normal = (collider.worldCenter - other.worldCenter).normalized;
-				contacts[n++] = new ContactPoint2D(other, collider, other.worldCenter + normal * other.worldRadius, normal);
+				contacts[n++] = new ContactPoint2D(normal);
 			}
 			return n;
 		}
@@ -114,51 +111,33 @@ namespace UnityEngine
 
 	public struct RaycastHit2D
 	{
-		readonly Collider2D m_Collider;
-		readonly Vector2 m_Centroid, m_Point, m_Normal;
+		readonly Vector2 m_Centroid;
 		readonly float m_Distance;
 
-		internal RaycastHit2D(Collider2D collider, Vector2 centroid, Vector2 point, Vector2 normal, float distance)
+		internal RaycastHit2D(Vector2 centroid, float distance)
 		{
-			m_Collider = collider;
 			m_Centroid = centroid;
-			m_Point = point;
-			m_Normal = normal;
 			m_Distance = distance;
 		}
 
 		public Vector2 centroid { get { return m_Centroid; } }
-		public Vector2 point { get { return m_Point; } }
-		public Vector2 normal { get { return m_Normal; } }
 		public float distance { get { return m_Distance; } }
-		public Collider2D collider { get { return m_Collider; } }
 	}
 
 	public struct ContactPoint2D
 	{
-		readonly Collider2D m_Collider, m_OtherCollider;
-		readonly Vector2 m_Point, m_Normal;
+		readonly Vector2 m_Normal;
 
-		internal ContactPoint2D(Collider2D collider, Collider2D otherCollider, Vector2 point, Vector2 normal)
-		{
-			m_Collider = collider;
-			m_OtherCollider = otherCollider;
-			m_Point = point;
-			m_Normal = normal;
-		}
+		internal ContactPoint2D(Vector2 normal) { m_Normal = normal; }
 
-		public Vector2 point { get { return m_Point; } }
 		public Vector2 normal { get { return m_Normal; } }
-		public Collider2D collider { get { return m_Collider; } }
-		public Collider2D otherCollider { get { return m_OtherCollider; } }
 	}
 
 	public class Collision2D
 	{
-		internal Collider2D m_Collider, m_OtherCollider;
+		internal Collider2D m_OtherCollider;
 		internal Vector2 m_RelativeVelocity;
 
-		public Collider2D collider { get { return m_Collider; } }
 		public Collider2D otherCollider { get { return m_OtherCollider; } }
 		public Vector2 relativeVelocity { get { return m_RelativeVelocity; } }
 	}

@@ -55,8 +55,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; }
 
 		public static bool HasKey(string key) { Store d = Data; return d.strings.ContainsKey(key) || d.ints.ContainsKey(key) || d.floats.ContainsKey(key); }
-		public static void DeleteKey(string key) { Remove(key); }
-		public static void DeleteAll() { Store d = Data; d.strings.Clear(); d.ints.Clear(); d.floats.Clear(); }
 
 		public static void Save()
 		{

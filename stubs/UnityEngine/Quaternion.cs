@@ -15,8 +15,6 @@ namespace UnityEngine
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-		public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
-
 		// Rotation about z, then x, then y (as the engine applies Euler angles).
 		public static Quaternion Euler(Vector3 euler)
 		{
@@ -35,32 +33,6 @@ namespace UnityEngine
 		}
 
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
-
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				// Inverse of Euler(): R = Ry * Rx * Rz.
-				float sinX = 2f * (w * x - y * z);
-				float ex, ey, ez;
-				if (Math.Abs(sinX) >= 0.9999f)
-				{
-					ex = (float)(Math.Sign(sinX) * Math.PI / 2);
-					ey = (float)Math.Atan2(2f * (x * z - w * y), 1f - 2f * (y * y + z * z)) * -1f;
-					ez = 0f;
-				}
-				else
-				{
-					ex = (float)Math.Asin(sinX);
-					ey = (float)Math.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y));
-					ez = (float)Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z));
-				}
-				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-			}
-			set { this = Euler(value); }
-		}
-
-		static float Wrap(float a) { a %= 360f; return a < 0f ? a + 360f : a; }
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
@@ -81,9 +53,6 @@ namespace UnityEngine
 				v.y + q.w * ty + (q.z * tx - q.x * tz),
 				v.z + q.w * tz + (q.x * ty - q.y * tx));
 		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
 		public bool Equals(Quaternion o) { return x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w); }
 		public override bool Equals(object other) { return other is Quaternion q && Equals(q); }

@@ -35,8 +35,6 @@ namespace UnityEngine
 
 		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
 
-		public Vector3 GetPosition(int index) { return m_Positions[index]; }
-
 		public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
 
 		public Color endColor { get { return m_EndColor; } set { m_EndColor = value; } }

@@ -142,8 +142,6 @@ namespace UnityEngine
 
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
-		public byte[] bytes { get { return m_Bytes; } }
-
 		public string text { get { return new StreamReader(new MemoryStream(m_Bytes)).ReadToEnd(); } }
 
 		public override string ToString() { return text; }

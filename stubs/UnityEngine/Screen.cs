@@ -12,11 +12,6 @@ namespace UnityEngine
 		public static bool fullScreen { get; set; }
 		public static Resolution[] resolutions { get; set; }
 
-		public static Resolution currentResolution
-		{
-			get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
-		}
-
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			Screen.width = width;
@@ -36,7 +31,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
+	public enum DeviceType { Handheld = 1 }
 
 	public static class SystemInfo
 	{
@@ -66,7 +61,7 @@ namespace UnityEngine
 		public static int vSyncCount { get; set; } = 1;
 	}
 
-	public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+	public enum CursorLockMode { None = 0, Locked = 1 }
 
 	public static class Cursor
 	{

@@ -7,10 +7,6 @@ namespace UnityEngine.SceneManagement
 
 		internal Scene(string name) { m_Name = name; }
 
-		public string name { get { return m_Name; } }
-
-		public bool IsValid() { return m_Name != null; }
-
 		public override string ToString() { return m_Name ?? ""; }
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.SceneManagement.SceneManager (engine): scene loading without content.
-// A load completes in a later frame, as in the engine: LoadScene in the next frame; LoadSceneAsync reports progress
+// A load completes in a later frame, as in the engine: LoadSceneAsync reports progress
 // rising over three frames to 0.9, then loads (progress 1, isDone). A Single load destroys every object not marked
 // DontDestroyOnLoad and makes the scene active; both modes raise sceneLoaded. The player starts in the scene "Boot".
 using UnityEngine.Events;
@@ -20,11 +20,6 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public static Scene GetActiveScene() { return s_Active; }
-
-		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-		{
-			Schedule(sceneName, mode, new AsyncOperation(), 1);
-		}
 
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
 		{

@@ -3,10 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public interface ICanvasElement
-	{
-		Transform transform { get; }
-	}
+	public interface ICanvasElement { }
 
 	[RequireComponent(typeof(RectTransform))]
 	public abstract class Graphic : UIBehaviour, ICanvasElement

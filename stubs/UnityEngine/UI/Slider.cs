@@ -16,10 +16,6 @@ namespace UnityEngine.UI
 
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
-
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-
 		public float value { get { return m_Value; } set { Set(value); } }
 
 		public float normalizedValue

@@ -50,29 +50,16 @@ namespace CatQuest.Data.Static
 
 			s_Data.Clear();
 
-			string[] lines = asset.text.Split('\n');
-			string[] header = lines[0].Trim().Split(',');
-			for(int i = 1; i < lines.Length; i++) {
-				string line = lines[i].Trim();
-				if(line.Length == 0) {
-					continue;
-				}
-
-				string[] cells = line.Split(',');
-				Dictionary<string, string> row = new Dictionary<string, string>();
-				for(int c = 0; c < header.Length && c < cells.Length; c++) {
-					row[header[c].Trim()] = cells[c].Trim();
-				}
-
+			foreach(Dictionary<string, object> row in CSVReader.Read(asset)) {
 				EquipData data = new EquipData();
-				data.id = int.Parse(row["id"], CultureInfo.InvariantCulture);
-				data.name = row["name"];
-				data.partType = (PartType)Enum.Parse(typeof(PartType), row["partType"]);
-				data.spriteNames = row["sprites"].Split(SPRITE_SEPARATOR);
-				data.stats.health = int.Parse(row["health"], CultureInfo.InvariantCulture);
-				data.stats.attack = int.Parse(row["attack"], CultureInfo.InvariantCulture);
-				data.stats.defense = int.Parse(row["defense"], CultureInfo.InvariantCulture);
-				data.stats.magic = int.Parse(row["magic"], CultureInfo.InvariantCulture);
+				data.id = int.Parse((string)row["id"], CultureInfo.InvariantCulture);
+				data.name = (string)row["name"];
+				data.partType = (PartType)Enum.Parse(typeof(PartType), (string)row["partType"]);
+				data.spriteNames = ((string)row["sprites"]).Split(SPRITE_SEPARATOR);
+				data.stats.health = int.Parse((string)row["health"], CultureInfo.InvariantCulture);
+				data.stats.attack = int.Parse((string)row["attack"], CultureInfo.InvariantCulture);
+				data.stats.defense = int.Parse((string)row["defense"], CultureInfo.InvariantCulture);
+				data.stats.magic = int.Parse((string)row["magic"], CultureInfo.InvariantCulture);
 
 				s_Data[data.id] = data;
 			}
