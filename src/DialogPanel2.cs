@@ -267,8 +267,7 @@ public class DialogPanel2 : MonoBehaviour
     var tempMeshInfo = message.GetTextInfo(textToShow);
     var beepRate = Game.instance.staticGameData.values.panelSystem.dialogBeepInterval;
     var charsPerBeep = Game.instance.staticGameData.values.panelSystem.dialogCharsPerBeep;
-    // The division runs before the ceiling, so if both config values are integers it truncates: 25
-    // characters at 10 per beep gives 2 beeps, not 3.
+    // A started beep counts whole: 25 characters at 10 per beep gives 3 beeps.
     var beeps = Mathf.CeilToInt(tempMeshInfo.characterCount / charsPerBeep);
 
     var elapsed = 0f;

@@ -511,6 +511,7 @@ public class Game : MonoBehaviour {
 		aiManager.Reset();
 		effectManager.Reset();
 		CombatTextSystem.current.Reset();
+		input.SetInputState(InputHandler.InputState.Default);
 
 		if(!ignoreAudioReset) {
 			audioManager.LateReset();

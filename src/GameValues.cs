@@ -64,7 +64,7 @@ public class GameValues : ScriptableObject
 		public float dialogPanelShowTime;
 		public float dialogPanelHideTime;
 		public float dialogBeepInterval;
-		public int dialogCharsPerBeep;
+		public float dialogCharsPerBeep;
 	}
 
 	[Serializable]

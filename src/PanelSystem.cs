@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// Shows message blocks in its MessagePanel one at a time, advancing on UI_NEXT. A block asked for
-/// while another is shown waits for it to close. NPC portraits are parented to this transform.
+/// while another is shown or hiding waits for it to close. NPC portraits are parented to this transform.
 /// </summary>
 public class PanelSystem : MonoBehaviour {
 	[SerializeField]
@@ -14,6 +14,7 @@ public class PanelSystem : MonoBehaviour {
 
 	private readonly Queue<MessageBlock> m_Pending = new Queue<MessageBlock>();
 	private bool m_IsOpen;
+	private bool m_IsHiding;
 
 	/// <summary>
 	/// Panels open now; kept in the system data so that anything can see whether one is up.
@@ -46,7 +47,7 @@ public class PanelSystem : MonoBehaviour {
 	}
 
 	private void ShowMessage(MessageBlock block) {
-		if (m_IsOpen) {
+		if (m_IsOpen || m_IsHiding) {
 			m_Pending.Enqueue(block);
 			return;
 		}
@@ -78,7 +79,9 @@ public class PanelSystem : MonoBehaviour {
 	private void Hide() {
 		// Closed at once, so further taps during the hide animation do nothing.
 		m_IsOpen = false;
+		m_IsHiding = true;
 		m_MessagePanel.Hide(() => {
+			m_IsHiding = false;
 			--StackCount;
 			Game.gameStream.Publish(new SystemEvent { type = SystemEvent.EventType.MODAL_WINDOW_CLOSED });
 			Game.gameStream.Publish(new PanelSystemEvent { type = PanelSystemEvent.EventType.HIDDEN });

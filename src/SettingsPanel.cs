@@ -72,9 +72,9 @@ public class SettingsPanel : MonoBehaviour {
             CloseCredits();
         };
         
-        // The navigation handlers ignore input while the credits page is open.
+        // The navigation handlers act only while the panel is shown, and not while the credits page is open.
         Game.gameStream.EventsOfType<PlayerAction>().
-            Where(a => a.type == PlayerAction.ActionType.UI_SYSTEM_UP && !creditsPage.activeInHierarchy).
+            Where(a => a.type == PlayerAction.ActionType.UI_SYSTEM_UP && this.gameObject.activeInHierarchy && !creditsPage.activeInHierarchy).
             Subscribe(a => {
                 // Navigation stops at the first and last option instead of wrapping around.
                 if(vIndex > 0) {
@@ -87,7 +87,7 @@ public class SettingsPanel : MonoBehaviour {
             AddTo(this);
 
         Game.gameStream.EventsOfType<PlayerAction>().
-            Where(a => a.type == PlayerAction.ActionType.UI_SYSTEM_DOWN && !creditsPage.activeInHierarchy).
+            Where(a => a.type == PlayerAction.ActionType.UI_SYSTEM_DOWN && this.gameObject.activeInHierarchy && !creditsPage.activeInHierarchy).
             Subscribe(a => {
                 if(vIndex < options.Count - 1) {
                     vIndex++;
@@ -99,7 +99,7 @@ public class SettingsPanel : MonoBehaviour {
             AddTo(this);
         
         Game.gameStream.EventsOfType<PlayerAction>().
-            Where(a => a.type == PlayerAction.ActionType.UI_SYSTEM_ENTER && !creditsPage.activeInHierarchy).
+            Where(a => a.type == PlayerAction.ActionType.UI_SYSTEM_ENTER && this.gameObject.activeInHierarchy && !creditsPage.activeInHierarchy).
             Subscribe(a => {
                 Game.instance.audioManager.PlayButtonPress(false);
                 // The case numbers must match the child order of the options.

@@ -13,6 +13,6 @@ public class Tutorial : MonoBehaviour {
             Where(e => e.type == QuestEvent.EventType.QUESTLINE_COMPLETE).
             Subscribe(e => {
                 Game.instance.sceneManager.PushScene("Cutscene_LeaveFoundersIsle", null, null);
-            });
+            }).AddTo(this);
 	}
 }

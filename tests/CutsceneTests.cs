@@ -159,7 +159,7 @@ public class CutsceneTests
 	}
 
 	[Fact]
-	public void TimedDemoEndTurnsInputOffAndReturnsToTitleAfterFiveRealSeconds()
+	public void TimedDemoEndTurnsInputOffAndReturnsToTitleAfterFiveRealSecondsWithInputBack()
 	{
 		Game game = TestGame.Boot();
 		var actions = TestGame.Record<PlayerAction>();
@@ -178,5 +178,7 @@ public class CutsceneTests
 		Host.Seconds(0.5f);
 		Assert.Equal("Title", Ui.Scene);
 		Assert.Equal(1, events.Count(e => e.type == S.LATE_RESET));
+		Ui.Key(KeyCode.Return);
+		Assert.Equal(2, actions.Count);
 	}
 }

@@ -60,17 +60,21 @@ public class MewTests
 		Ui.Click(Ui.Entries("mewGameTexts")[0]);
 		Assert.True(panel.gameObject.activeSelf && items.All(i => !Ui.Get<Toggle>(i, "checkbox").isOn));
 		Assert.Equal("No rewards/", Reward());
-		Pick(1);
+		Pick(0);
 		Pick(3);
 
+		// Furry Armored with no normal save to carry: a fresh mew game all the same.
 		Ui.Click(start);
 		Assert.Equal(("Mew Game", "Modifiers x <size=60>2</size>"), (Text(confirm, "m_Title"), Text(confirm, "modifierCount")));
-		Assert.Equal(new[] { false, true, false, true, false }, Ui.Get<Image[]>(confirm, "modifierIcons").Select(i => i.gameObject.activeSelf));
+		Assert.Equal(new[] { true, false, false, true, false }, Ui.Get<Image[]>(confirm, "modifierIcons").Select(i => i.gameObject.activeSelf));
 		Assert.True(Ui.Get<GameObject>(confirm, "modifierIconGroup").activeSelf);
 		Ui.Click(Ui.Get<Button>(confirm, "m_YesButton"), 1f);
 		Assert.Equal("MainWorldMap_MewGame", Ui.Scene);
 		var mew = game.gameData.mew;
-		Assert.Equal((true, M.LevelOne | M.NineLives, 9), (mew.isMewGame, mew.modifiers, mew.livesLeft.Value));
+		Assert.Equal((true, M.FurryArmored | M.NineLives, 9), (mew.isMewGame, mew.modifiers, mew.livesLeft.Value));
+		Die(game.player);
+		Assert.Equal(8, mew.livesLeft.Value);
+		Assert.True(game.saveManager.HasSavedMewGame() && !game.saveManager.HasSavedGame());
 	}
 
 	static void Send(IGameStreamEvent e, float seconds = 1f) { Game.gameStream.Publish(e); Host.Seconds(seconds); }
@@ -132,7 +136,9 @@ public class MewTests
 		Assert.Equal((true, mods), (game.gameData.mew.isMewGame, game.gameData.mew.modifiers));
 		Ui.SaveGame();
 		Assert.True(game.saveManager.HasSavedMewGame());
-		SaveUtil.Load(SaveManager.SAVE_FILE_NAME, so => Assert.Equal(6, so.level), null);
+		int normalLevel = 0;
+		SaveUtil.Load(SaveManager.SAVE_FILE_NAME, so => normalLevel = so.level, null);
+		Assert.Equal(6, normalLevel);
 	}
 
 	[Fact]

@@ -83,6 +83,29 @@ public class PanelTests
 	}
 
 	[Fact]
+	public void MessageArrivingWhileTheLastHidesWaitsForTheHide()
+	{
+		Game game = TestGame.Boot();
+		PanelSystem ps = game.guiSystem.panelSystem;
+		MessagePanel mp = ps.GetComponentInChildren<MessagePanel>(true);
+		var pe = TestGame.Record<PanelSystemEvent>();
+		var se = TestGame.Record<SystemEvent>();
+		Game.gameStream.Publish(new QuestEvent { type = QuestEvent.EventType.SHOW_MESSAGE, messages = new[] { "One" } });
+		Host.Seconds(1f);
+		Next();
+		Host.Seconds(0.1f);
+		Game.gameStream.Publish(new QuestEvent { type = QuestEvent.EventType.SHOW_MESSAGE, messages = new[] { "Two" } });
+		Host.Seconds(1f);
+		Assert.Equal("Two", mp.message.text);
+		Assert.Single(pe, e => e.type == PS.HIDDEN);
+		Next();
+		Host.Seconds(0.5f);
+		Assert.Equal(2, pe.Count(e => e.type == PS.HIDDEN));
+		Assert.Equal(2, se.Count(e => e.type == SE.MODAL_WINDOW_CLOSED));
+		Assert.Equal(0, ps.StackCount);
+	}
+
+	[Fact]
 	public void TwoSpeakerDialogueTypesWithBeepsSwitchesSidesAndEnds()
 	{
 		Game game = TestGame.Boot();
@@ -121,9 +144,12 @@ public class PanelTests
 		int beeps = effects.Count;
 		d.Next();
 		Assert.Equal("Again and again", msg.text);
-		Host.Seconds(0.5f);
+		// 15 characters at 4 a beep: 4 beeps, typed in 0.32 s.
+		Host.Seconds(0.3f);
+		Assert.InRange(msg.maxVisibleCharacters, 1, 14);
+		Host.Seconds(0.2f);
 		Assert.Equal(15, msg.maxVisibleCharacters);
-		Assert.Equal(3, effects.Skip(beeps).Count(e => e == SoundEffect.Speech));
+		Assert.Equal(4, effects.Skip(beeps).Count(e => e == SoundEffect.Speech));
 		Assert.False(d.HasEnded());
 		d.Next();
 		Assert.Equal("Woof", msg.text);

@@ -35,6 +35,21 @@ public class PlayerTests
 	}
 
 	[Fact]
+	public void WalkCoversMaxMoveSpeedUnitsASecond()
+	{
+		Game game = TestGame.Boot();
+		var wm = game.gameData.player.worldmap;
+		Host.mousePosition = game.worldCamera.WorldToScreenPoint(game.player.transform.position + Vector3.right * 12f);
+		Host.SetMouseButton(0, true);
+		Host.Frame();
+		Host.SetMouseButton(0, false);
+		Host.Seconds(1f);
+		float x = wm.position.Value.x;
+		Host.Seconds(1f);
+		Assert.Equal(wm.maxMoveSpeed.Value, wm.position.Value.x - x, 1);
+	}
+
+	[Fact]
 	public void MoveDuringAttackWaitsForAttackEnd()
 	{
 		Game game = TestGame.Boot();

@@ -394,11 +394,17 @@ public class TitleTests
 		Assert.False(credits.activeSelf);
 
 		game.settings.MusicVolume = 0.5f;
+		Host.Pointer(options[6].gameObject, PointerKind.Enter);
 		Ui.Act(A.UI_SYSTEM_PAUSE);
 		Assert.False(panel.gameObject.activeSelf);
 		Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume"));
+		// Hidden, it takes no menu keys.
+		Ui.Key(KeyCode.Return);
+		Ui.Act(A.UI_SYSTEM_UP);
+		Assert.False(Host.quitRequested);
 
 		panel.Show();
+		Assert.True(Highlighted(panel, 6));
 		game.settings.IsPowerSaving = true;
 		Ui.Click(options[6]);
 		Assert.True(Host.quitRequested);

@@ -85,6 +85,23 @@ public class WorldMapTests
 		Assert.Equal("Cutscene_LeaveFoundersIsle", Ui.Scene);
 	}
 
+	// Tutorial's subscription goes with its scene: a map entered again pushes the cutscene once.
+	[Fact]
+	public void LeaveIsleCutsceneIsPushedOnceAfterTheMapIsEnteredAgain()
+	{
+		Game game = TestGame.Boot();
+		new GameObject("Tutorial").AddComponent<Tutorial>();
+		game.sceneManager.ChangeScene("MainWorldMap");
+		Host.Frames(10);
+		new GameObject("Tutorial").AddComponent<Tutorial>();
+		Host.Frame();
+		var entered = TestGame.Record<SceneEvent>();
+		Game.gameStream.Publish(new QuestEvent { type = QuestEvent.EventType.QUESTLINE_COMPLETE });
+		Host.Frames(10);
+		Assert.Single(entered);
+		Assert.Equal("Cutscene_LeaveFoundersIsle", Ui.Scene);
+	}
+
 	// Quest rules: prerequisites, level, completion, one running main quest; a game reset stops them.
 	[Fact]
 	public void QuestRulesAndReset()

@@ -20,7 +20,7 @@ namespace UnityEngine
 		// Application.platform (Android unless set).
 		public static RuntimePlatform platform { get { return Application.s_Platform; } set { Application.s_Platform = value; } }
 
-		// One engine frame: time, pending Starts, FixedUpdate, Update, async operations and coroutines, Tick
+		// One engine frame: time, pending Starts, FixedUpdate once per whole fixed step of scaled time passed, Update, async operations and coroutines, Tick
 		// (UniRx, DOTween), LateUpdate, end-of-frame destroys, then the input down/up flags clear.
 		public static void Frame(float deltaTime = 1f / 60f)
 		{
@@ -32,7 +32,11 @@ namespace UnityEngine
 			Time.frameCount++;
 
 			Lifecycle.RunStarts();
-			if (Time.timeScale > 0f) Lifecycle.Broadcast("FixedUpdate");
+			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
+			{
+				Time.fixedTime += Time.fixedDeltaTime;
+				Lifecycle.Broadcast("FixedUpdate");
+			}
 			Lifecycle.Broadcast("Update");
 			AsyncOperation.StepAll();
 			CoroutineRunner.Tick();

@@ -12,6 +12,7 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
+		internal static float fixedTime;
 
 		public static float timeScale
 		{
@@ -21,7 +22,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
+			deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = fixedTime = 0f;
 			frameCount = 0;
 			fixedDeltaTime = 0.02f;
 			s_TimeScale = 1f;

@@ -176,7 +176,7 @@ namespace CatQuest.GameInstance
             if (IsModifierEnabled(modifiers, MewGameModifiers.FurryArmored))
             {
                 // The earlier normal save is read only to copy level and gear. If it fails to
-                // load, the save is reset and the run starts fresh.
+                // load, the save is reset and the run starts as a fresh mew game.
                 SaveUtil.Load(SaveManager.SAVE_FILE_NAME, (so) =>
                 {
                     // Don't load if Level One
@@ -226,6 +226,7 @@ namespace CatQuest.GameInstance
                 (err) =>
                 {
                     Game.instance.saveManager.Reset();
+                    Game.instance.saveManager.InitMewGame(modifiers);
                 });
             }
 
