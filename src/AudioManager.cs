@@ -4,9 +4,8 @@ using UniRx;
 using UnityEngine;
 
 /// <summary>
-/// Plays music, ambience and effects by clip id (SoundEffect; clips under Resources/Audio). Nothing
-/// is heard: what plays is kept, so the current music and ambience and the last effects can be
-/// read back.
+/// Plays music, ambience and effects by clip id (SoundEffect). Nothing is heard: what plays is
+/// kept, so the current music and ambience and the last effects can be read back.
 /// </summary>
 public class AudioManager : MonoBehaviour {
 	/// <summary>

@@ -178,7 +178,7 @@ public class Game : MonoBehaviour {
 		touchManager = GetComponentInChildren<TouchLayerManager>();
 		audioManager = GetComponentInChildren<AudioManager>();
 		effectManager = GetComponent<EffectManager>();
-		input = GetComponent<InputHandler>() ?? gameObject.AddComponent<InputHandler>();
+		input = gameObject.AddComponent<InputHandler>();
 		saveManager = gameObject.AddComponent<SaveManager>();
 		settings = new SystemSettings();
 		worldmapManager = GetComponent<WorldMapManager_v2>();

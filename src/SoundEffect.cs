@@ -1,5 +1,5 @@
 /// <summary>
-/// Clip ids the code names; each is a clip under Resources/Audio.
+/// Clip ids the code names.
 /// </summary>
 public static class SoundEffect {
 	public const string OverworldMusic = "bgm_overworld";

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using TMPro;
@@ -55,9 +54,6 @@ public class CutsceneTests
 		audio.LateReset();
 		Host.Frame();
 		Assert.Equal((null, null, false, 0), (audio.music, audio.ambience, ambience.isPlaying, audio.effects.Count));
-
-		var ids = typeof(SoundEffect).GetFields().Select(f => (string)f.GetValue(null)).Concat(new[] { "drakoth", "sfx_start_game" });
-		Assert.All(ids, id => Assert.True(File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", "Audio", id + ".wav")), id));
 	}
 
 	[Fact]

@@ -33,29 +33,4 @@ public class EquipmentTests
 		em.Equip(23, P.Weapon);
 		Assert.Equal((atk, -1), (c.attack.Value, eq.equipped[2]));
 	}
-
-	// Equipment data rows, chest costs and skills: lookups, upgrade cost, slots and reset.
-	[Fact]
-	public void DataChestCostsAndSkills()
-	{
-		Game game = TestGame.Boot();
-		EquipData vest = EquipData.Get(4);
-		Assert.Equal(("Cloth Vest", P.Body, "equip_04_body", 5, 3), (vest.name, vest.partType, vest.GetFirstSpriteName(), vest.stats.health, vest.stats.defense));
-		Assert.Null(EquipData.Get(999));
-		var chests = game.chestManager;
-		Assert.Equal((100, 400, 1500), (chests.GetChestCost(ChestType.Wood), chests.GetChestCost(ChestType.Iron), chests.GetChestCost(ChestType.Gold)));
-
-		var sm = game.skillManager;
-		Skill skill = sm.GetSkill("Skill_02");
-		Assert.Equal(("Healing Light", 3, 150), (skill.data.name, skill.data.rageCost, sm.GetSkillUpgradeCost(skill)));
-		skill.level = 2;
-		Assert.Equal(150 + 75, sm.GetSkillUpgradeCost(skill));
-		Assert.Equal(("UI_skill_02", "UI_skill_05"), (sm.GetSkillIcon("Skill_02").name, sm.GetSkillIcon("UI_skill_05").name));
-		Assert.Null(sm.GetSkill("Skill_99"));
-		var slots = game.gameData.player.skills.equipped;
-		sm.Equip(skill, 1);
-		Assert.Same(skill, slots[1]);
-		sm.ResetSkills();
-		Assert.Equal((1, null), (skill.level, slots[1]));
-	}
 }

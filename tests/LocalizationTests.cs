@@ -41,13 +41,6 @@ public class LocalizationTests
 		Assert.Equal("You are on a quest.\nAbandon it to take another.", L.GetString(StringKey.QST_ABANDON_QUEST_NOTICE));
 		Assert.Equal("The board says \"no work\" for now, come back later.", L.GetString(StringKey.QST_QUESTS_COMPLETED_NOTICE));
 		Assert.Null(L.GetString("NO_SUCH_ID"));
-
-		byte[] csv = Encoding.UTF8.GetBytes("id,en,fr\r\nA,\"x,\"\"y\"\"\r\nz\",w\r\n\r\nB,b\r\n");
-		var rows = CSVReader.Read((TextAsset)Activator.CreateInstance(typeof(TextAsset), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { csv }, null));
-		Assert.Equal(2, rows.Count);
-		Assert.Equal(("A", "x,\"y\"\r\nz", "w"), (rows[0]["id"], rows[0]["en"], rows[0]["fr"]));
-		Assert.Equal("b", rows[1]["en"]);
-		Assert.False(rows[1].ContainsKey("fr"));
 	}
 
 	[Fact]

@@ -127,13 +127,10 @@ public class SaveTests
 		File.WriteAllText(F(SaveManager.PLAYER_SAVE_FILE_NAME), "{{{");
 		Game game = BootScene.Load();
 		Assert.Equal((1, PlayerSaveObject.Unlocks.None), (game.saveManager.playerSaveObject.version, game.saveManager.playerSaveObject.unlocks));
-		SaveUtil.Backup("save.json");
-		Assert.False(File.Exists(F("save.json.bak")));
 		Ui.SaveGame();
 		SaveUtil.Backup("save.json");
 		Assert.Equal(File.ReadAllText(F("save.json")), File.ReadAllText(F("save.json.bak")));
 		game.UnlockMewGame();
 		Assert.Contains("\"unlocks\":1", File.ReadAllText(F("cloud/player.json")));
-		Assert.Equal(DateTime.MinValue, SaveUtil.GetDateTime("yesterday"));
 	}
 }

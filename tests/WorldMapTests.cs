@@ -143,7 +143,12 @@ public class WorldMapTests
 		});
 	}
 
-	static StaticTownData Town(int n) { return Resources.Load<StaticTownData>("Data/Towns/Town_0" + n); }
+	static StaticTownData Town(params string[] questIds)
+	{
+		var town = (StaticTownData)ScriptableObject.CreateInstance(typeof(StaticTownData));
+		town.questIds = questIds;
+		return town;
+	}
 
 	// Issue 10 board: stamped completed quests, red unmet levels, select -> abandon layout -> abandon, empty board, close.
 	[Fact]
@@ -156,12 +161,13 @@ public class WorldMapTests
 		TownPanel board = Board();
 		var bg = F<GameObject>(board, "backgroundLayout");
 		var abandon = F<Button>(board, "backgroundButton");
-		board.SetData(Town(2));
+		board.SetData(Town("SideQuest_004", "SideQuest_005"));
 		Assert.True(bg.activeSelf && !abandon.gameObject.activeSelf && !F<GameObject>(board, "questList").activeSelf);
 		Assert.Equal("All quests completed", F<TextMeshProUGUI>(board, "backgroundText").text);
 
+		var first = Town("SideQuest_001", "SideQuest_002", "SideQuest_003");
 		game.gameData.player.meta.questsCompleted.Add("SideQuest_001");
-		board.SetData(Town(1));
+		board.SetData(first);
 		Host.Frame();
 		var items = board.contentTransform.GetComponentsInChildren<QuestListItem2>().Where(i => i.gameObject.activeSelf).ToList();
 		Assert.Equal(new[] { "SideQuest_001", "SideQuest_002", "SideQuest_003" }, items.Select(i => i.quest.id));
@@ -186,7 +192,7 @@ public class WorldMapTests
 		Host.Pointer(board.closeAction.gameObject, PointerKind.Click);
 		Assert.Equal(PlayerAction.ActionType.UI_CLOSE, actions.Single().type);
 		game.gameData.player.meta.questsCompleted.Add("SideQuest_003");
-		board.SetData(Town(1));
+		board.SetData(first);
 		Assert.Equal(75f, board.contentTransform.anchoredPosition.y);
 	}
 }

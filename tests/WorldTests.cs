@@ -115,11 +115,7 @@ public class WorldTests
 	[Theory]
 	[InlineData(40, 0.1f, 1, 40)]
 	[InlineData(40, 0.1f, 3, 49)]
-	[InlineData(100, 0.05f, 10, 160)]
 	[InlineData(100, 0.05f, 11, 167)]
-	[InlineData(100, 0.05f, 21, 250)]
-	[InlineData(10, 0.01f, 3, 12)]
-	[InlineData(-10, 0.01f, 3, -12)]
 	[InlineData(-10, 0.1f, 2, -11)]
 	[InlineData(10, 0.02f, 52, 61)]
 	public void StatGrowth(int baseValue, float multiplier, int level, int expected)

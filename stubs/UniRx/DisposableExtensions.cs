@@ -1,7 +1,6 @@
-// Stand-in for UniRx.DisposableExtensions (plug-in UniRx): AddTo a collection adds and returns the
+// Stand-in for UniRx.DisposableExtensions (plug-in UniRx): AddTo a CompositeDisposable adds and returns the
 // disposable; AddTo a component disposes it when that component's GameObject is destroyed.
 using System;
-using System.Collections.Generic;
 using UniRx.Triggers;
 using UnityEngine;
 
@@ -9,7 +8,7 @@ namespace UniRx
 {
 	public static class DisposableExtensions
 	{
-		public static T AddTo<T>(this T disposable, ICollection<IDisposable> container) where T : IDisposable
+		public static T AddTo<T>(this T disposable, CompositeDisposable container) where T : IDisposable
 		{
 			container.Add(disposable);
 			return disposable;

@@ -96,12 +96,6 @@ namespace UnityEngine
 		{
 			if (!Object.IsAlive(target) || !target.activeInHierarchy) return;
 			PointerEventData data = new PointerEventData();
-			data.position = Input.s_MousePosition;
-			data.pressPosition = Input.s_MousePosition;
-			data.button = PointerEventData.InputButton.Left;
-			data.pointerEnter = kind == PointerKind.Exit ? null : target;
-			data.pointerPress = kind == PointerKind.Down || kind == PointerKind.Up || kind == PointerKind.Click ? target : null;
-			data.clickCount = kind == PointerKind.Click ? 1 : 0;
 			foreach (Component c in target.m_Components.ToArray())
 			{
 				if (c.m_Destroyed || (c is Behaviour b && !b.isActiveAndEnabled)) continue;

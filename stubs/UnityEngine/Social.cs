@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Social (engine): hands on to the active social platform, the engine's local one until a
-// plug-in sets Active (GooglePlayGames' PlayGamesPlatform.Activate does). Host.Reset goes back to a new local platform.
+// Stand-in for UnityEngine.Social (engine): hands on to the active social platform, which a plug-in sets
+// (GooglePlayGames' PlayGamesPlatform.Activate does). Host.Reset clears it.
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine
@@ -8,10 +8,10 @@ namespace UnityEngine
 	{
 		static Social()
 		{
-			Host.Resetting += () => Active = new LocalPlatform();
+			Host.Resetting += () => Active = null;
 		}
 
-		internal static ISocialPlatform Active { get; set; } = new LocalPlatform();
+		internal static ISocialPlatform Active { get; set; }
 
 		public static ILocalUser localUser { get { return Active.localUser; } }
 

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.SceneManagement.SceneManager (engine): scene loading without content.
 // A load completes in a later frame, as in the engine: LoadSceneAsync reports progress
 // rising over three frames to 0.9, then loads (progress 1, isDone). A Single load destroys every object not marked
-// DontDestroyOnLoad and makes the scene active; both modes raise sceneLoaded. The player starts in the scene "Boot".
+// DontDestroyOnLoad; both modes raise sceneLoaded.
 using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
@@ -10,16 +10,7 @@ namespace UnityEngine.SceneManagement
 	{
 		const int k_LoadFrames = 3;
 
-		static Scene s_Active = new Scene("Boot");
-
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-		static SceneManager()
-		{
-			Host.Resetting += () => { s_Active = new Scene("Boot"); };
-		}
-
-		public static Scene GetActiveScene() { return s_Active; }
 
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
 		{
@@ -48,13 +39,9 @@ namespace UnityEngine.SceneManagement
 
 		static void Load(string sceneName, LoadSceneMode mode)
 		{
-			var scene = new Scene(sceneName);
 			if (mode == LoadSceneMode.Single)
-			{
 				GameObject.DestroySceneObjects();
-				s_Active = scene;
-			}
-			sceneLoaded?.Invoke(scene, mode);
+			sceneLoaded?.Invoke(new Scene(sceneName), mode);
 		}
 	}
 }
