@@ -6,7 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// Shows message blocks in its MessagePanel one at a time, advancing on UI_NEXT. A block asked for
-/// while another is shown or hiding waits for it to close. NPC portraits are parented to this transform.
+/// while another is shown or hiding waits for it to close. NPC portraits are parented to this
+/// transform.
 /// </summary>
 public class PanelSystem : MonoBehaviour {
 	[SerializeField]

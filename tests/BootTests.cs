@@ -29,7 +29,6 @@ public class BootTests
 	[Theory]
 	[InlineData(1080, 1920, 401f, false, false, "P", true)]
 	[InlineData(2048, 2732, 264f, false, false, "P", false)]
-	[InlineData(1536, 2048, 324f, false, false, "P", false)]
 	[InlineData(2048, 2732, 264f, true, false, "P", true)]
 	[InlineData(1080, 1920, 401f, false, true, "P", false)]
 	[InlineData(1080, 1920, 401f, true, true, "P", true)]

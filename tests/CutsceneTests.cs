@@ -155,7 +155,7 @@ public class CutsceneTests
 	}
 
 	[Fact]
-	public void TimedDemoEndTurnsInputOffAndReturnsToTitleAfterFiveRealSecondsWithInputBack()
+	public void TimedDemoEndTurnsInputOffAndReturnsToTitleAfterFiveRealSeconds()
 	{
 		Game game = TestGame.Boot();
 		var actions = TestGame.Record<PlayerAction>();

@@ -63,7 +63,7 @@ public class MewTests
 		Pick(0);
 		Pick(3);
 
-		// Furry Armored with no normal save to carry: a fresh mew game all the same.
+		// Furry Armored without a normal save: still a mew game.
 		Ui.Click(start);
 		Assert.Equal(("Mew Game", "Modifiers x <size=60>2</size>"), (Text(confirm, "m_Title"), Text(confirm, "modifierCount")));
 		Assert.Equal(new[] { true, false, false, true, false }, Ui.Get<Image[]>(confirm, "modifierIcons").Select(i => i.gameObject.activeSelf));

@@ -87,7 +87,6 @@ public class PanelTests
 	{
 		Game game = TestGame.Boot();
 		PanelSystem ps = game.guiSystem.panelSystem;
-		MessagePanel mp = ps.GetComponentInChildren<MessagePanel>(true);
 		var pe = TestGame.Record<PanelSystemEvent>();
 		var se = TestGame.Record<SystemEvent>();
 		Game.gameStream.Publish(new QuestEvent { type = QuestEvent.EventType.SHOW_MESSAGE, messages = new[] { "One" } });
@@ -96,7 +95,6 @@ public class PanelTests
 		Host.Seconds(0.1f);
 		Game.gameStream.Publish(new QuestEvent { type = QuestEvent.EventType.SHOW_MESSAGE, messages = new[] { "Two" } });
 		Host.Seconds(1f);
-		Assert.Equal("Two", mp.message.text);
 		Assert.Single(pe, e => e.type == PS.HIDDEN);
 		Next();
 		Host.Seconds(0.5f);

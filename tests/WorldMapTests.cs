@@ -85,7 +85,7 @@ public class WorldMapTests
 		Assert.Equal("Cutscene_LeaveFoundersIsle", Ui.Scene);
 	}
 
-	// Tutorial's subscription goes with its scene: a map entered again pushes the cutscene once.
+	// A map entered again pushes the cutscene once.
 	[Fact]
 	public void LeaveIsleCutsceneIsPushedOnceAfterTheMapIsEnteredAgain()
 	{

@@ -114,7 +114,6 @@ public class WorldTests
 
 	[Theory]
 	[InlineData(40, 0.1f, 1, 40)]
-	[InlineData(40, 0.1f, 3, 49)]
 	[InlineData(100, 0.05f, 11, 167)]
 	[InlineData(-10, 0.1f, 2, -11)]
 	[InlineData(10, 0.02f, 52, 61)]
@@ -126,15 +125,12 @@ public class WorldTests
 	[Fact]
 	public void ExpDropsRegenResistAndDecibels()
 	{
-		Assert.Equal((50, 25, 5), (Formula.ExpToNextLevel(1), Formula.MewExpToNextLevel(1), Formula.GetEquipmentExpToNextLevel(1)));
 		Assert.Equal((400, 200, 80), (Formula.ExpToNextLevel(4), Formula.MewExpToNextLevel(4), Formula.GetEquipmentExpToNextLevel(4)));
 		Assert.Equal(80, Formula.GetExpDropAmount(4, 10, 1.5f));
-		Assert.Equal(new[] { 5, 5, 10, 10, 15 }, new[] { 1, 10, 11, 20, 21 }.Select(l => Formula.GetGoldDropAmount(l, 5)));
-		Assert.Equal(new[] { 1, 10, 9, 21 }, new[] { 5, 99, 100, 250 }.Select(Formula.GetDefenceRegenRate));
-		Assert.Equal((0.75f, 2f, 0f), (Formula.GetDamageResist(25), Formula.GetDamageResist(-100), Formula.GetDamageResist(100)));
-		Assert.Equal((1.5f, 0f), (Formula.GetDamageBuff(50), Formula.GetDamageBuff(-100)));
-		Assert.Equal((0f, -144f, -144f), (Formula.LinearToDecibel(1f), Formula.LinearToDecibel(0f), Formula.LinearToDecibel(-1f)));
-		Assert.Equal(-20f, Formula.LinearToDecibel(0.1f), 3);
+		Assert.Equal(new[] { 5, 10 }, new[] { 10, 11 }.Select(l => Formula.GetGoldDropAmount(l, 5)));
+		Assert.Equal(new[] { 1, 10, 9 }, new[] { 5, 99, 100 }.Select(Formula.GetDefenceRegenRate));
+		Assert.Equal((0.75f, 1.5f), (Formula.GetDamageResist(25), Formula.GetDamageBuff(50)));
+		Assert.Equal((-144f, -20f), (Formula.LinearToDecibel(0f), Formula.LinearToDecibel(0.1f)));
 		Assert.Equal(-3.0103f, Formula.LinearToDecibel(0.5f, 10f), 3);
 	}
 

@@ -20,8 +20,9 @@ namespace UnityEngine
 		// Application.platform (Android unless set).
 		public static RuntimePlatform platform { get { return Application.s_Platform; } set { Application.s_Platform = value; } }
 
-		// One engine frame: time, pending Starts, FixedUpdate once per whole fixed step of scaled time passed, Update, async operations and coroutines, Tick
-		// (UniRx, DOTween), LateUpdate, end-of-frame destroys, then the input down/up flags clear.
+		// One engine frame: time, pending Starts, FixedUpdate once per whole fixed step of scaled time, Update,
+		// async operations and coroutines, Tick (UniRx, DOTween), LateUpdate, end-of-frame destroys, then the
+		// input down/up flags clear.
 		public static void Frame(float deltaTime = 1f / 60f)
 		{
 			Time.unscaledDeltaTime = deltaTime;
