@@ -3,12 +3,11 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using RxObservable = System.Reactive.Linq.Observable;
 
 namespace UniRx
 {
 	[Serializable]
-	public class ReactiveCollection<T> : Collection<T>, IDisposable
+	public class ReactiveCollection<T> : Collection<T>
 	{
 		[NonSerialized]
 		Subject<int> countChanged;
@@ -45,23 +44,11 @@ namespace UniRx
 				countChanged.OnNext(Count);
 		}
 
-		public IObservable<int> ObserveCountChanged(bool notifyCurrentCount = false)
+		public IObservable<int> ObserveCountChanged()
 		{
 			if (countChanged == null)
 				countChanged = new Subject<int>();
-			if (notifyCurrentCount)
-				return RxObservable.Defer(() => RxObservable.StartWith(countChanged, Count));
 			return countChanged;
-		}
-
-		public void Dispose()
-		{
-			if (countChanged != null)
-			{
-				countChanged.OnCompleted();
-				countChanged.Dispose();
-				countChanged = null;
-			}
 		}
 	}
 }

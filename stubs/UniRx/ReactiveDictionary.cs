@@ -3,12 +3,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using RxObservable = System.Reactive.Linq.Observable;
 
 namespace UniRx
 {
 	[Serializable]
-	public class ReactiveDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>, IDisposable
+	public class ReactiveDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>
 	{
 		readonly Dictionary<TKey, TValue> inner;
 
@@ -55,12 +54,10 @@ namespace UniRx
 		public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator() { return inner.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
-		public IObservable<int> ObserveCountChanged(bool notifyCurrentCount = false)
+		public IObservable<int> ObserveCountChanged()
 		{
 			if (countChanged == null)
 				countChanged = new Subject<int>();
-			if (notifyCurrentCount)
-				return RxObservable.Defer(() => RxObservable.StartWith(countChanged, Count));
 			return countChanged;
 		}
 
@@ -68,16 +65,6 @@ namespace UniRx
 		{
 			if (countChanged != null)
 				countChanged.OnNext(inner.Count);
-		}
-
-		public void Dispose()
-		{
-			if (countChanged != null)
-			{
-				countChanged.OnCompleted();
-				countChanged.Dispose();
-				countChanged = null;
-			}
 		}
 	}
 }
