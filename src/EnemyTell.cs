@@ -44,7 +44,7 @@ public class EnemyTell : MonoBehaviour
                 {
                     renderers[i].enabled = false;
                 }
-            });
+            }).AddTo(this);
 
         Game.gameStream.EventsOfType<PlayerAction>()
             .Where(a => a.type == PlayerAction.ActionType.CLOSE_MINIMAP)
@@ -54,6 +54,6 @@ public class EnemyTell : MonoBehaviour
                 {
                     renderers[i].enabled = true;
                 }
-            });
+            }).AddTo(this);
     }
 }

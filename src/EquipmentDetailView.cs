@@ -32,7 +32,7 @@ public class EquipmentDetailView : MonoBehaviour
 
     void Start()
     {
-        Game.instance.gameData.mew.livesLeft.Subscribe(v => lifeCounter.text = v.ToString());
+        Game.instance.gameData.mew.livesLeft.Subscribe(v => lifeCounter.text = v.ToString()).AddTo(this);
     }
 
     public void SetData(Equipment selectedEquip)

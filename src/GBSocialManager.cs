@@ -30,7 +30,7 @@ public class GBSocialManager : MonoBehaviour {
 	};
 
     /// <summary>
-    /// Step totals for the progress achievements, in the order SetupAchievementEvents reads them:
+    /// Step totals for the progress achievements, indexed by the integer value of AchievementId:
     /// level, caves, main quests, side quests, skills, equipment, monuments.
     /// </summary>
     private int[] achMax = new int[]{
@@ -100,8 +100,8 @@ public class GBSocialManager : MonoBehaviour {
 	}	
 
 	/// <summary>
-	/// progress is a percentage and is truncated to whole steps, e.g. level 50 of 99 gives 50.5,
-	/// which is 50 steps.
+	/// progress is a percentage of the achievement's step total in achMax, turned back into whole
+	/// steps, e.g. level 50 of 99 gives 50.5%, which is 50 of 99 steps.
 	/// </summary>
 	public void ReportProgress(AchievementId id, double progress) {
         if(Social.localUser.authenticated) {
@@ -110,7 +110,7 @@ public class GBSocialManager : MonoBehaviour {
 			if(!string.IsNullOrEmpty(achId)) {
                 PlayGamesPlatform.Instance.SetStepsAtLeast(
                     achId,
-                    (int)progress,
+                    (int)Math.Round(progress * achMax[(int)id] / 100.0),
                     (bool result) => {
                         // The local cache is touched only if achievements were loaded, and it is
                         // updated whatever the result flag says.
@@ -158,11 +158,12 @@ public class GBSocialManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Runs every queued callback with the same result.
+	/// Runs every queued callback with the same result, then empties the queue.
 	/// </summary>
 	void OnAuthenticate(bool success) {
 		for(int i = 0; i < authCallbacks.Count; i++)
 			authCallbacks[i](success);
+		authCallbacks.Clear();
 	}
 
 	void OnAchievementsLoaded(IAchievement[] achievements) {

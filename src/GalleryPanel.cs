@@ -58,6 +58,7 @@ public class GalleryPanel : MonoBehaviour
 
   public void Show(Action onShow = null)
   {
+    isShowing = false;
 		arrow.rectTransform.DOKill();
 		arrow.rectTransform.anchoredPosition = cachedArrowPosition;
 		arrow.rectTransform.DOLocalMoveY(-15, 0.2f).SetLoops(-1, LoopType.Yoyo);

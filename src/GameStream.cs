@@ -58,6 +58,7 @@ public class GameStream
             subjects.Add(e.GetType(), s);
         }
         s.OnNext(e);
+        subject.OnNext(e);
     }
 
     public void Dispose()

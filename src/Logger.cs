@@ -7,7 +7,7 @@ public class Logger : ILogHandler
     private static Logger _instance = new Logger();
     private FileStream m_FileStream;
     private StreamWriter m_StreamWriter;
-    private ILogger m_DefaultLogger = Debug.logger;
+    private ILogHandler m_DefaultLogger = Debug.logger.logHandler;
 
     private Logger()
     {
@@ -22,7 +22,7 @@ public class Logger : ILogHandler
 
     public void LogFormat(LogType logType, UnityEngine.Object context, string format, params object[] args)
     {
-        // Forwards to the logger captured before replacement, so messages are not fed back into
+        // Forwards to the handler captured before replacement, so messages are not fed back into
         // this handler.
         m_DefaultLogger.LogFormat(logType, context, format, args);
     }

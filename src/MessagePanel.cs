@@ -145,16 +145,16 @@ public class MessagePanel : MonoBehaviour
       return;
     }
 
-    if (tween.IsPlaying() && tween.ElapsedPercentage() < 1f)
+    if (tween != null && tween.IsPlaying() && tween.ElapsedPercentage() < 1f)
     {
       // Complete jumps to the full text and runs OnComplete, updating ended.
       tween.Complete();
     }
     else
     {
-      // Recomputed here as well, because a line shown through SetString has no typing tween to set
-      // it.
-      ended = (index == block.lines.Length - 1);
+      // Recomputed here as well; a string shown through SetString has no block and counts as
+      // ended.
+      ended = (block == null || index == block.lines.Length - 1);
 
       if (!ended)
       {

@@ -28,7 +28,7 @@ public class SkillOrb3 : MonoBehaviour {
                 else
                     skillSprite.color = disabledColor;
             }
-        });
+        }).AddTo(this);
     }
     
 	public void SetSkill(Skill skill) {

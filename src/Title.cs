@@ -43,7 +43,7 @@ public class Title : MonoBehaviour
 
         Game.gameStream
             .EventsOfType<AndroidAction>()
-            .Where(a => a.type == AndroidAction.ActionType.BACK && !started && confirmationSubs.Count == 0)
+            .Where(a => a.type == AndroidAction.ActionType.BACK && !started && confirmationSubs.Count == 0 && messagePanelSubs.Count == 0)
             .Subscribe(a =>
             {
                 if (languageSelectPanel.gameObject.activeInHierarchy)

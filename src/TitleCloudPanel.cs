@@ -31,15 +31,18 @@ public class TitleCloudPanel : UIPanel
 
     private CompositeDisposable     subs    = new CompositeDisposable();
 
+    private RenderTexture   rt1;
+    private RenderTexture   rt2;
+
     void Awake()
     {
         // Each preview camera renders into its own 256x256 texture, which the matching info panel
         // displays. This keeps the cloud and local character previews apart.
-        RenderTexture rt1  = new RenderTexture(256, 256, 0, RenderTextureFormat.Default);
+        rt1  = new RenderTexture(256, 256, 0, RenderTextureFormat.Default);
         cloudRTCamera.targetTexture = rt1;
         cloudInfo.SetRenderTexture(rt1);
 
-        RenderTexture rt2  = new RenderTexture(256, 256, 0, RenderTextureFormat.Default);
+        rt2  = new RenderTexture(256, 256, 0, RenderTextureFormat.Default);
         localRTCamera.targetTexture = rt2;
         localInfo.SetRenderTexture(rt2);
 
@@ -351,7 +354,7 @@ public class TitleCloudPanel : UIPanel
 
     /// <summary>
     /// The fetch event is static. Without this unsubscribe it would keep calling into a destroyed
-    /// panel.
+    /// panel. The preview textures live as long as the panel.
     /// </summary>
     void OnDestroy()
     {
@@ -359,6 +362,8 @@ public class TitleCloudPanel : UIPanel
         localInfo.OnSelect              -= LocalInfo_OnSelect;
 
         Dispose();
+        Destroy(rt1);
+        Destroy(rt2);
     }
 
     /// <summary>

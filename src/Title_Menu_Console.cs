@@ -103,9 +103,7 @@ public class Title_Menu_Console : TitleMenuBase
         )
         .AddTo(subs);
 
-        // SetupPointerEvents subscribes the same click as well, and it runs twice in Init. One
-        // click on the notification can therefore publish several page-right actions, and each one
-        // flips the page.
+        // A click on the notification turns the page once.
         mewGameNotif.OnPointerClickAsObservable()
         .Subscribe(_ =>
         {
@@ -308,13 +306,6 @@ public class Title_Menu_Console : TitleMenuBase
             })
             .AddTo(subs);
         }
-
-        mewGameNotif.OnPointerClickAsObservable()
-        .Subscribe(_ =>
-        {
-            RightArrow_OnButtonPress();
-        })
-        .AddTo(subs);
     }
 
     public void HandlePlayerAction(PlayerAction a)
@@ -393,10 +384,9 @@ public class Title_Menu_Console : TitleMenuBase
                 {
                     _pageIndex = 1 - _pageIndex;
 
-                    // When landing on a page, this checks the save of the page being left rather
-                    // than the page being entered. Continue can therefore stay selected while it
-                    // is disabled.
-                    if (_pageIndex == 1 && _selectionIndex == 1 && !Game.instance.saveManager.HasSavedGame())
+                    // When landing on a page whose continue entry is disabled, the selection
+                    // moves from continue to new game.
+                    if (_pageIndex == 1 && _selectionIndex == 1 && !Game.instance.saveManager.HasSavedMewGame())
                         _selectionIndex = 0;
 
                     ScrollLeft();
@@ -414,7 +404,7 @@ public class Title_Menu_Console : TitleMenuBase
                 {
                     _pageIndex = 1 - _pageIndex;
 
-                    if (_pageIndex == 0 && _selectionIndex == 1 && !Game.instance.saveManager.HasSavedMewGame())
+                    if (_pageIndex == 0 && _selectionIndex == 1 && !Game.instance.saveManager.HasSavedGame())
                         _selectionIndex = 0;
 
                     ScrollRight();

@@ -83,7 +83,7 @@ public class TownPanel : MonoBehaviour
         Game.instance.gameData.player.quest.isOnSideQuest.Subscribe(isOnSideQuest =>
         {
             UpdatePanel(isOnSideQuest);
-        });
+        }).AddTo(this);
 
         backgroundButton.OnClickAsObservable().Subscribe(_ =>
         {
@@ -97,7 +97,7 @@ public class TownPanel : MonoBehaviour
             {
                 // The same scale reset runs when the confirmation window opens and when it closes.
                 backgroundButton.gameObject.transform.localScale = Vector3.one;
-            });
+            }).AddTo(this);
 
         stream
             .EventsOfType<SystemEvent>()
@@ -105,7 +105,7 @@ public class TownPanel : MonoBehaviour
             .Subscribe(e =>
             {
                 backgroundButton.gameObject.transform.localScale = Vector3.one;
-            });
+            }).AddTo(this);
     }
 
     public void SetData(StaticTownData data)

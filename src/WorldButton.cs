@@ -84,7 +84,7 @@ public class WorldButton : MonoBehaviour
             // Fade only; interactable and blocksRaycasts stop input at once, so the button cannot
             // be pressed while it fades.
             cg.DOFade(v ? 0f : 1f, 0.3f);
-        });
+        }).AddTo(this);
 
         button.OnPointerEnterAsObservable().Subscribe(e => {
             var color = Game.instance.staticGameData.values.tints.buttonHighlightTint;
@@ -128,14 +128,15 @@ public class WorldButton : MonoBehaviour
                 // enabled and the player out of combat.
                 var canEnter = Game.instance.HasFeatureControlFlag(FeatureControls.Triggers) && !Game.instance.gameData.player.combat.isInCombat.Value;
                 wb.ShowButton(trigger, canEnter);
-            });
+            }).AddTo(this);
         
         Game.instance.gameData.player.combat.isInCombat.Subscribe(v => {
             if (gameObject.activeInHierarchy) {
-                // Entering combat shows the locked sprite; leaving it restores the normal one.
-                ShowButton(trigger, v == false);
+                // Entering combat shows the locked sprite; leaving it restores the normal one
+                // when triggers are enabled.
+                ShowButton(trigger, v == false && Game.instance.HasFeatureControlFlag(FeatureControls.Triggers));
             }
-        });
+        }).AddTo(this);
     }
 
     public void ShowButtonAnimated(GameTrigger trigger, bool canEnter)

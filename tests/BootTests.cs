@@ -234,6 +234,13 @@ public class BootTests
 		Assert.StartsWith("Exception ", text);
 		foreach (string part in new[] { "Device Model: " + SystemInfo.deviceModel, SystemInfo.operatingSystem, "\"level\":7", "boom happened" })
 			Assert.Contains(part, text);
+
+		// The file logger hands each message on to the handler it replaced.
+		var seen = new System.Collections.Generic.List<string>();
+		Application.logMessageReceived += (message, stack, type) => seen.Add(message);
+		System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Logger).TypeHandle);
+		Debug.Log("through the file logger");
+		Assert.Equal(new[] { "through the file logger" }, seen);
 	}
 
 	internal static void Press(KeyCode key)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CatQuest.Data.Static;
@@ -127,8 +128,12 @@ public class CloudTests
 		Game game = TestGame.Boot();
 		var p = game.gameData.player;
 		var steps = PlayGamesPlatform.achievementSteps;
-		PlayGamesPlatform.InitializeInstance(new PlayGamesClientConfiguration.Builder().Build());
+		PlayGamesPlatform.InitializeInstance(new PlayGamesClientConfiguration.Builder().EnableSavedGames().Build());
 		PlayGamesPlatform.Activate();
+		var fetched = new List<(bool, string, string)>();
+		MelreRio.GooglePlaySavedGame.OnSavedGameFetched += (ok, file, data) => fetched.Add((ok, file, data));
+		MelreRio.GooglePlaySavedGame.instance.FetchSavedGame(Normal);
+		Assert.Equal((false, Normal, (string)null), Assert.Single(fetched));
 		p.progression.level.Value = 10;
 		Assert.Equal(1, steps[Id(AchievementId.Level99)]);
 		bool signedIn = false;
@@ -142,7 +147,7 @@ public class CloudTests
 		foreach (int id in new[] { 70, 71 }) p.equipment.obtained.Add(id, new Equipment(id, 1));
 		Assert.Empty(PlayGamesPlatform.unlockedAchievements);
 		p.equipment.obtained.Add(72, new Equipment(72, 1));
-		Assert.Equal(new[] { 50, 1, 8, 3, 14, 4 }, new[] { AchievementId.Level99, AchievementId.ClearAllDungeons, AchievementId.CompleteAllMQ,
+		Assert.Equal(new[] { 50, 1, 1, 2, 1, 3 }, new[] { AchievementId.Level99, AchievementId.ClearAllDungeons, AchievementId.CompleteAllMQ,
 			AchievementId.CompleteAllSQ, AchievementId.ObtainedAllSkills, AchievementId.ObtainedAllEquipments }.Select(a => steps[Id(a)]));
 		Assert.Equal(new[] { Id(AchievementId.MewTheOldMaster) }, PlayGamesPlatform.unlockedAchievements);
 	}

@@ -6,6 +6,7 @@ using CatQuest.EventSystem;
 using CatQuest.Data.Json;
 using CatQuest.UI;
 using TMPro;
+using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -89,6 +90,8 @@ public class PanelTests
 		PanelSystem ps = game.guiSystem.panelSystem;
 		var pe = TestGame.Record<PanelSystemEvent>();
 		var se = TestGame.Record<SystemEvent>();
+		var all = new List<IGameStreamEvent>();
+		Game.gameStream.AllEvents().Subscribe(all.Add);
 		Game.gameStream.Publish(new QuestEvent { type = QuestEvent.EventType.SHOW_MESSAGE, messages = new[] { "One" } });
 		Host.Seconds(1f);
 		Next();
@@ -101,6 +104,7 @@ public class PanelTests
 		Assert.Equal(2, pe.Count(e => e.type == PS.HIDDEN));
 		Assert.Equal(2, se.Count(e => e.type == SE.MODAL_WINDOW_CLOSED));
 		Assert.Equal(0, ps.StackCount);
+		Assert.Equal(se, all.OfType<SystemEvent>());
 	}
 
 	[Fact]
@@ -283,6 +287,15 @@ public class PanelTests
 		game.skillManager.GetSkill("Skill_01").level = 2;
 		Game.gameStream.Publish(new SkillEvent { type = SkillEvent.EventType.UPGRADED });
 		Assert.Equal("150", Txt(it));
+
+		var cost = G<TextMeshProUGUI>(it, "text");
+		Object.Destroy(wb.gameObject);
+		Host.Frame();
+		game.skillManager.GetSkill("Skill_01").level = 3;
+		Game.gameStream.Publish(new SkillEvent { type = SkillEvent.EventType.UPGRADED });
+		game.gameData.player.combat.isInCombat.Value = true;
+		game.gameData.system.IsPaused.Value = true;
+		Assert.Equal(("150", "UI_buy_button", true), (cost.text, img.sprite.name, cg.interactable));
 	}
 
 	[Fact]
@@ -305,6 +318,11 @@ public class PanelTests
 		Assert.Equal(Color.white, sprite.color);
 		orb.SetSkill(null);
 		Assert.False(orb.gameObject.activeSelf);
+		orb.SetSkill(game.skillManager.GetSkill("Skill_02"));
+		Object.Destroy(orb.gameObject);
+		Host.Frame();
+		mana.Value = 2;
+		Assert.Equal(Color.white, sprite.color);
 	}
 
 	[Fact]
@@ -444,6 +462,14 @@ public class PanelTests
 		Assert.False(hp.gameObject.activeSelf);
 		v.SetData(null);
 		Assert.False(G<TextMeshProUGUI>(v, "atk").gameObject.activeSelf);
+		var lives = G<TextMeshProUGUI>(v, "lifeCounter");
+		Host.Frame();
+		game.gameData.mew.livesLeft.Value = 5;
+		Assert.Equal("5", lives.text);
+		Object.Destroy(v.gameObject);
+		Host.Frame();
+		game.gameData.mew.livesLeft.Value = 4;
+		Assert.Equal("5", lives.text);
 	}
 
 	[Fact]

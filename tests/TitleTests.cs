@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using TMPro;
@@ -248,6 +249,9 @@ public class TitleTests
 		var message = Ui.Of<MessagePanel>("messagePanel");
 		Assert.True(message.gameObject.activeSelf);
 		Assert.Equal("A new mode is unlocked!", message.message.text);
+		Host.Seconds(1f);
+		message.Next();
+		Assert.True(message.HasEnded());
 		Ui.Act(A.UI_NEXT, 1f);
 		Assert.False(message.gameObject.activeSelf);
 		Assert.False(game.gameData.mew.isFirstUnlocked);
@@ -326,6 +330,17 @@ public class TitleTests
 		game.UnlockMewGame();
 		Ui.Act(A.UI_PAGE_RIGHT);
 		Assert.Equal(1, menu.PageIndex);
+
+		// Landing on a page whose continue is disabled moves the selection to new game.
+		Ui.SaveGame();
+		Ui.Act(A.UI_PAGE_RIGHT);
+		Ui.Act(A.UI_RIGHT);
+		Ui.Act(A.UI_PAGE_LEFT);
+		Assert.Equal((1, 0), (menu.PageIndex, menu.SelectionIndex));
+		File.Move(Path.Combine(Application.persistentDataPath, SaveManager.SAVE_FILE_NAME), Path.Combine(Application.persistentDataPath, SaveManager.MEW_SAVE_FILE_NAME));
+		Ui.Act(A.UI_RIGHT);
+		Ui.Act(A.UI_PAGE_RIGHT);
+		Assert.Equal((0, 0), (menu.PageIndex, menu.SelectionIndex));
 	}
 
 	static SettingsPanel Settings()

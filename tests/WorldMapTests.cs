@@ -194,5 +194,13 @@ public class WorldMapTests
 		game.gameData.player.meta.questsCompleted.Add("SideQuest_003");
 		board.SetData(first);
 		Assert.Equal(75f, board.contentTransform.anchoredPosition.y);
+
+		var abandonTransform = abandon.transform;
+		Object.Destroy(board.gameObject);
+		Host.Frame();
+		abandonTransform.localScale = Vector3.zero;
+		data.isOnSideQuest.Value = true;
+		Game.gameStream.Publish(new SystemEvent { type = SystemEvent.EventType.CONFIRMATION_WINDOW_OPENED });
+		Assert.Equal((false, Vector3.zero), (bg.activeSelf, abandonTransform.localScale));
 	}
 }

@@ -226,7 +226,12 @@ public class WorldTests
 		Send(new PlayerAction { type = OPEN_MINIMAP });
 		Assert.DoesNotContain(tell.GetComponentsInChildren<SpriteRenderer>(), r => r.enabled);
 		Send(new PlayerAction { type = CLOSE_MINIMAP });
-		Assert.All(tell.GetComponentsInChildren<SpriteRenderer>(), r => Assert.True(r.enabled));
+		var renderers = tell.GetComponentsInChildren<SpriteRenderer>();
+		Assert.All(renderers, r => Assert.True(r.enabled));
+		Object.Destroy(tell.gameObject);
+		Host.Frame();
+		Send(new PlayerAction { type = OPEN_MINIMAP });
+		Assert.All(renderers, r => Assert.True(r.enabled));
 
 		Sprite q = Resources.Load<Sprite>("Sprites/q"), chest = Resources.Load<Sprite>("Sprites/c");
 		var mark = new GameObject("S").AddComponent<SpriteRenderer>();

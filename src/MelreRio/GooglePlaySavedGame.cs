@@ -53,6 +53,10 @@ namespace MelreRio
                             SavedGameMetadataUpdate updatedMetadata = builder.Build();
                             savedGameClient.CommitUpdate(game, updatedMetadata, savedData, OnSavedGameWritten);
                         }
+                        else
+                        {
+                            OnSavedGameWritten(status, game);
+                        }
                     }
                 );
             }
@@ -101,6 +105,10 @@ namespace MelreRio
                 if (status == SavedGameRequestStatus.Success)
                 {
                     savedGameClient.ReadBinaryData(game, OnSavedGameDataRead(filename));
+                }
+                else
+                {
+                    OnSavedGameDataRead(filename)(status, null);
                 }
             };
         }

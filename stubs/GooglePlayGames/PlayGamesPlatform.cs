@@ -71,7 +71,7 @@ namespace GooglePlayGames
 
 		PlayGamesPlatform(PlayGamesClientConfiguration configuration)
 		{
-			m_SavedGame = configuration.savedGamesEnabled ? new CloudSavedGameClient() : null;
+			m_SavedGame = configuration.savedGamesEnabled ? new CloudSavedGameClient(m_User) : null;
 		}
 
 		public static void InitializeInstance(PlayGamesClientConfiguration configuration)

@@ -1,9 +1,11 @@
 // Stand-in for Google Play Games saved games (GooglePlayGames.BasicApi.SavedGame): each saved game is
-// a file in a `cloud/` folder under Application.persistentDataPath; callbacks run at once.
+// a file in a `cloud/` folder under Application.persistentDataPath; callbacks run at once. Opening needs
+// the platform's user signed in, as the service does.
 using System;
 using System.IO;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames.BasicApi
 {
@@ -15,7 +17,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 	// One file per name, so there is never a conflict to resolve.
 	public enum ConflictResolutionStrategy { UseOriginal, UseLongestPlaytime }
 
-	public enum SavedGameRequestStatus { Success }
+	public enum SavedGameRequestStatus { Success, AuthenticationError }
 
 	public interface ISavedGameMetadata {}
 
@@ -47,10 +49,17 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
 	internal sealed class CloudSavedGameClient : ISavedGameClient
 	{
+		readonly ILocalUser m_User;
+
+		internal CloudSavedGameClient(ILocalUser user) { m_User = user; }
+
 		// Opening a name with no file yet gives an empty saved game, as the service creates one.
 		public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
 		{
-			callback(SavedGameRequestStatus.Success, new CloudFile(Path.Combine(Application.persistentDataPath, "cloud", filename)));
+			if (!m_User.authenticated)
+				callback(SavedGameRequestStatus.AuthenticationError, null);
+			else
+				callback(SavedGameRequestStatus.Success, new CloudFile(Path.Combine(Application.persistentDataPath, "cloud", filename)));
 		}
 
 		public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)

@@ -325,6 +325,8 @@ namespace CatQuest.UI.Panels
                 return;
             }
 
+            pendingConfirmation = true;
+
             titleScript.ShowMewConfirmationPanel(
                 LocalizationManager.instance.GetString(StringKey.MEW_TITLE),
                 modifiers,

@@ -69,6 +69,18 @@ namespace CatQuest.UI.Panels
                     OnMouseClick?.Invoke(this);
                 });
 
+            panel.OnPointerEnterAsObservable()
+                .Subscribe(e =>
+                {
+                    OnMouseOver?.Invoke(this);
+                });
+
+            panel.OnPointerExitAsObservable()
+                .Subscribe(e =>
+                {
+                    OnMouseOut?.Invoke(this);
+                });
+
             // The panel highlights only while the pointer is held down.
             panel.OnPointerDownAsObservable()
                 .Subscribe(e =>
