@@ -264,17 +264,17 @@ public class DialogPanel2 : MonoBehaviour
   private void OnShow()
   {
     message.DOKill();
-    var tempMeshInfo = message.GetTextInfo(textToShow);
-    var beepRate = Game.instance.staticGameData.values.panelSystem.dialogBeepInterval;
+    var textInfo = message.GetTextInfo(textToShow);
+    var beepInterval = Game.instance.staticGameData.values.panelSystem.dialogBeepInterval;
     var charsPerBeep = Game.instance.staticGameData.values.panelSystem.dialogCharsPerBeep;
     // A started beep counts whole: 25 characters at 10 per beep gives 3 beeps.
-    var beeps = Mathf.CeilToInt(tempMeshInfo.characterCount / charsPerBeep);
+    var beeps = Mathf.CeilToInt(textInfo.characterCount / charsPerBeep);
 
     var elapsed = 0f;
     var beepCount = 0;
 
     // Typing time is one beep interval per beep, so audio and reveal end together.
-    tween = message.DOMaxVisibleCharacters(tempMeshInfo.characterCount, beepRate * beeps)
+    tween = message.DOMaxVisibleCharacters(textInfo.characterCount, beepInterval * beeps)
       .SetEase(Ease.Linear)
       .OnStart(() =>
       {
@@ -288,12 +288,12 @@ public class DialogPanel2 : MonoBehaviour
       .OnUpdate(() =>
       {
         elapsed += Time.deltaTime;
-        if (elapsed > beepRate && beepCount < beeps)
+        if (elapsed > beepInterval && beepCount < beeps)
         {
           Game.instance.audioManager.PlayEffect(SoundEffect.Speech);
           // Subtracting the interval instead of zeroing keeps the leftover time, so beeps don't
           // drift on uneven frames.
-          elapsed -= beepRate;
+          elapsed -= beepInterval;
           beepCount++;
         }
       })

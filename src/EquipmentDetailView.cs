@@ -77,22 +77,22 @@ public class EquipmentDetailView : MonoBehaviour
         
         for (int i = 0; i < 4; i++)
         {
-            int item = calculatedStats[i];
+            int statDiff = calculatedStats[i];
             var tmp = texts[i];
                 
             // Unchanged stats are hidden, so only real differences are shown.
-            tmp.gameObject.SetActive(item != 0);
+            tmp.gameObject.SetActive(statDiff != 0);
 
-            if (item > 0)
+            if (statDiff > 0)
             {
                 tmp.color = textColorPos;
-                tmp.text = string.Format("+{0}", item);
+                tmp.text = string.Format("+{0}", statDiff);
             }
-            else if (item < 0)
+            else if (statDiff < 0)
             {
                 tmp.color = textColorNeg;
                 // Negative numbers already carry their minus sign.
-                tmp.text = string.Format("{0}", item);
+                tmp.text = string.Format("{0}", statDiff);
             }
         }
     }

@@ -59,8 +59,8 @@ public class GuiSystem : MonoBehaviour
         m_CurrentWindow.Initialize(m_Game);
         m_CurrentWindow.Show();
 
-        var gameObject = Instantiate(m_InventoryWindowPrefab);
-        var inventoryWindow = gameObject.GetComponent<InventoryWindow>();
+        var inventoryObject = Instantiate(m_InventoryWindowPrefab);
+        var inventoryWindow = inventoryObject.GetComponent<InventoryWindow>();
         var inventoryRect = inventoryWindow.transform as RectTransform;
         inventoryRect.SetParent(m_Canvas.transform, false);
         inventoryWindow.Initialize(Game.instance.gameData.player.inventory);
@@ -75,7 +75,7 @@ public class GuiSystem : MonoBehaviour
         var events = stream.EventsOfType<PlayerAction>();
 
         // The inventory starts hidden and is only shown through the open event.
-        gameObject.SetActive(false);
+        inventoryObject.SetActive(false);
 
         events.Where(a => a.type == PlayerAction.ActionType.OPEN_INVENTORY)
             .Subscribe((e) =>

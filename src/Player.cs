@@ -204,7 +204,7 @@ public class Player : MonoBehaviour, ICombatAnimationHandler, ICombatEntity
         InitializePlayerBehaviour();
         GameStream gameStream = Game.gameStream;
 
-        var combatEreturn = gameStream.EventsOfType<CombatEvent>();
+        var combatEvents = gameStream.EventsOfType<CombatEvent>();
 
         //movement related
         idleHash = Animator.StringToHash("Idle");
@@ -221,7 +221,7 @@ public class Player : MonoBehaviour, ICombatAnimationHandler, ICombatEntity
 
         rb.sleepMode = RigidbodySleepMode2D.NeverSleep;
         canPlayHitAnim = !isDashing;
-        combatEreturn
+        combatEvents
             .Where(e => e.type == CombatEvent.EventType.ATTACK_RESOLVED ||
                         e.type == CombatEvent.EventType.SKILL_RESOLVED)
             .Where(_ => !Game.instance.player.IsDead)
@@ -520,27 +520,27 @@ public class Player : MonoBehaviour, ICombatAnimationHandler, ICombatEntity
             // straight up or down does not flip the sprite.
             bool isFacingRight = facing.x == 0 ? wasFacingRight : facing.x > 0;
 
-            Vector3 abc = playerContainer.transform.localScale;
+            Vector3 scale = playerContainer.transform.localScale;
             if (isFacingRight) {
-                if (abc.x < 0f)
+                if (scale.x < 0f)
                 {
-                    abc.x *= -1;
+                    scale.x *= -1;
                 }
             }
             else
             {
-                if (abc.x > 0f)
+                if (scale.x > 0f)
                 {
-                    abc.x *= -1;
+                    scale.x *= -1;
                 }
             }
             // Back-facing sprites are drawn mirrored, so the x scale is inverted once more on top
             // of the left/right choice.
             if (isFacingBack)
             {
-                abc.x *= -1;
+                scale.x *= -1;
             }
-            playerContainer.transform.localScale = abc;
+            playerContainer.transform.localScale = scale;
 
             wasFacingRight = isFacingRight;
         });

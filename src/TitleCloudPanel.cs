@@ -31,25 +31,25 @@ public class TitleCloudPanel : UIPanel
 
     private CompositeDisposable     subs    = new CompositeDisposable();
 
-    private RenderTexture   rt1;
-    private RenderTexture   rt2;
+    private RenderTexture   cloudRenderTexture;
+    private RenderTexture   localRenderTexture;
 
     void Awake()
     {
         // Each preview camera renders into its own 256x256 texture, which the matching info panel
         // displays. This keeps the cloud and local character previews apart.
-        rt1  = new RenderTexture(256, 256, 0, RenderTextureFormat.Default);
-        cloudRTCamera.targetTexture = rt1;
-        cloudInfo.SetRenderTexture(rt1);
+        cloudRenderTexture = new RenderTexture(256, 256, 0, RenderTextureFormat.Default);
+        cloudRTCamera.targetTexture = cloudRenderTexture;
+        cloudInfo.SetRenderTexture(cloudRenderTexture);
 
-        rt2  = new RenderTexture(256, 256, 0, RenderTextureFormat.Default);
-        localRTCamera.targetTexture = rt2;
-        localInfo.SetRenderTexture(rt2);
+        localRenderTexture = new RenderTexture(256, 256, 0, RenderTextureFormat.Default);
+        localRTCamera.targetTexture = localRenderTexture;
+        localInfo.SetRenderTexture(localRenderTexture);
 
         // The fetch handler is attached in Awake so that it is already in place when Start
         // authenticates and fetches.
         MelreRio.GooglePlaySavedGame.instance.Init();
-        MelreRio.GooglePlaySavedGame.OnSavedGameFetched    += NativeSavedGame_OnSavedGameFetched;
+        MelreRio.GooglePlaySavedGame.OnSavedGameFetched    += GooglePlaySavedGame_OnSavedGameFetched;
     }
 
     void Start()
@@ -81,7 +81,7 @@ public class TitleCloudPanel : UIPanel
         MelreRio.GooglePlaySavedGame.instance.FetchSavedGame(SaveManager.MEW_SAVE_FILE_NAME);
     }
 
-    void NativeSavedGame_OnSavedGameFetched(bool success, string filename, string data)
+    void GooglePlaySavedGame_OnSavedGameFetched(bool success, string filename, string data)
     {
         if (success)
         {
@@ -260,8 +260,8 @@ public class TitleCloudPanel : UIPanel
     {
         // Slot i is cast straight to a PartType, so the array order must follow that enum. An id
         // of -1 marks an empty slot.
-        int             weaponsLength           = saveObject.equipmentEquipped.Length;
-        for(int i = 0; i < weaponsLength; i++)
+        int             slotCount               = saveObject.equipmentEquipped.Length;
+        for(int i = 0; i < slotCount; i++)
         {
             int current                     = saveObject.equipmentEquipped[i];
             if (current == -1)
@@ -362,8 +362,8 @@ public class TitleCloudPanel : UIPanel
         localInfo.OnSelect              -= LocalInfo_OnSelect;
 
         Dispose();
-        Destroy(rt1);
-        Destroy(rt2);
+        Destroy(cloudRenderTexture);
+        Destroy(localRenderTexture);
     }
 
     /// <summary>
@@ -373,6 +373,6 @@ public class TitleCloudPanel : UIPanel
     public void Dispose()
     {
         subs.Dispose();
-        MelreRio.GooglePlaySavedGame.OnSavedGameFetched    -= NativeSavedGame_OnSavedGameFetched;
+        MelreRio.GooglePlaySavedGame.OnSavedGameFetched    -= GooglePlaySavedGame_OnSavedGameFetched;
     }
 }

@@ -263,11 +263,11 @@ public class Title_Menu_Console : TitleMenuBase
         }
     }
 
-    private void SetupPointerEvents(List<TextMeshProUGUI> texts)
+    private void SetupPointerEvents(List<TextMeshProUGUI> pageTexts)
     {
-        for (int i = 0; i < texts.Count; i++)
+        for (int i = 0; i < pageTexts.Count; i++)
         {
-            var txt = texts[i];
+            var txt = pageTexts[i];
 
             txt.OnPointerEnterAsObservable()
             .SubscribeWithState(i, (PointerEventData e, int txtIndex) =>

@@ -227,11 +227,11 @@ public class WorldButton : MonoBehaviour
             else if(chestTrigger != null)
             {
                 // Only in the KitCat scene does a chest show the buy sprite and a gold cost.
-                bool hasKey = Game.instance.sceneManager.currentScene.type == SceneType.KitCat;
-                button.image.sprite = hasKey ? buySprite : inspectSprite;
+                bool isKitCatScene = Game.instance.sceneManager.currentScene.type == SceneType.KitCat;
+                button.image.sprite = isKitCatScene ? buySprite : inspectSprite;
                 soundId = SoundEffect.InteractChestTrigger;
 
-                if(hasKey)
+                if(isKitCatScene)
                 {
                     iconText.SetIcon(goldIcon);
                     layoutElement.enabled = true;

@@ -164,10 +164,10 @@ public class WorldGrid
     /// </summary>
     public void UpdatePlayerPosition(Vector3 pos)
     {
-        WorldGridCellCoord cColumn = FromPosition(pos);
+        WorldGridCellCoord playerCoord = FromPosition(pos);
 
         // Do not update cells that are within the same region.
-        if (!WorldGridCellCoord.Equals(cColumn, lastCoord))
+        if (!WorldGridCellCoord.Equals(playerCoord, lastCoord))
         {
 
             // Old cells are all marked for deactivation and new ones for activation, then all are
@@ -185,7 +185,7 @@ public class WorldGrid
                 cellChangeBuffer[cellChangeCount++] = activeCells[i];
             }
 
-            UpdateActiveCells(cColumn);
+            UpdateActiveCells(playerCoord);
 
             // Mark active cells for activation.
             for (int i = 0; i < activeCellCount; i++)
@@ -202,7 +202,7 @@ public class WorldGrid
             }
         }
 
-        lastCoord = cColumn;
+        lastCoord = playerCoord;
     }
 
     /// <summary>

@@ -228,10 +228,10 @@ namespace CatQuest.UI.Panels
             else
             {
                 Sprite sprite = null;
-                string nm = null;
-                MewGameManager.Instance.GetReward(modifiers, ref sprite, ref nm);
+                string itemName = null;
+                MewGameManager.Instance.GetReward(modifiers, ref sprite, ref itemName);
                 rewardIcon.sprite = sprite;
-                rewardName.text = nm;
+                rewardName.text = itemName;
             }
 
             int modCount = MewGameManager.Instance.GetNumberOfEnabledModifiers(modifiers);
