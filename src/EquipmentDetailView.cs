@@ -55,7 +55,7 @@ public class EquipmentDetailView : MonoBehaviour
         int[] calculatedStats = new int[4];
         int[] equippedIndices = Game.instance.gameData.player.equipment.equipped;
         // The equipped array is indexed by part type; -1 means that slot is empty.
-        int equippedIdx = equippedIndices[(int)(byte)selectedEquip.staticData.partType];
+        int equippedIdx = equippedIndices[(int)selectedEquip.staticData.partType];
         if (equippedIdx != -1) // Compare
         {
             var equippedItem = Game.instance.equipmentManager.GetEquipment(equippedIdx);

@@ -32,7 +32,7 @@ public class EquipmentManager : MonoBehaviour {
 			int id = equipped[i];
 			if(id != -1) {
 				equipped[i] = -1;
-				Equip(id, (EquipData.PartType)(byte)i);
+				Equip(id, (EquipData.PartType)i);
 			}
 		}
 	}
@@ -58,7 +58,7 @@ public class EquipmentManager : MonoBehaviour {
 
 		UnEquip(part);
 
-		int slot = (int)(byte)part;
+		int slot = (int)part;
 		CombatData combat = Game.instance.gameData.player.combat;
 		int[] added = new int[] { equipment.health, equipment.attack, equipment.defense, equipment.magic };
 		combat.hp.bonus += added[0];
@@ -74,7 +74,7 @@ public class EquipmentManager : MonoBehaviour {
 	/// Empties the part's slot (-1) and takes its piece's stats away.
 	/// </summary>
 	public void UnEquip(EquipData.PartType part) {
-		int slot = (int)(byte)part;
+		int slot = (int)part;
 		int[] added = m_Added[slot];
 		if(added != null) {
 			CombatData combat = Game.instance.gameData.player.combat;

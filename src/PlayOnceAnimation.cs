@@ -44,7 +44,7 @@ public class PlayOnceAnimation : MonoBehaviour
         // Clears a trigger that was never used, so a stale "Play" does not fire the next time the
         // animator is enabled.
         animator.ResetTrigger(playHash);
-        animator.Play(emptyStateHash, -1, (float)0.0);
+        animator.Play(emptyStateHash, -1, 0.0f);
         animator.enabled = false;
     }
 }

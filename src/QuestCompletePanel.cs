@@ -39,7 +39,7 @@ public class QuestCompletePanel : MonoBehaviour
     {
         // Jumping to the "Empty" state at time zero first lets the "Play" trigger restart the
         // animation even if a previous run is still playing or has ended.
-        animator.Play("Empty", -1, (float) 0.0f);
+        animator.Play("Empty", -1, 0.0f);
         animator.SetTrigger(playHash);
         this.onAnimationEnd = onAnimationEnd;
     }

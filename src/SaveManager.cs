@@ -287,7 +287,7 @@ public class SaveManager : MonoBehaviour {
 		}
 		for(int i = 0; i < saveObject.equipmentEquipped.Length && i < PART_COUNT; i++) {
 			if(saveObject.equipmentEquipped[i] != -1) {
-				Game.instance.equipmentManager.Equip(saveObject.equipmentEquipped[i], (EquipData.PartType)(byte)i);
+				Game.instance.equipmentManager.Equip(saveObject.equipmentEquipped[i], (EquipData.PartType)i);
 			}
 		}
 
@@ -340,7 +340,7 @@ public class SaveManager : MonoBehaviour {
 
 	void UnEquipAll() {
 		for(int i = 0; i < PART_COUNT; i++) {
-			Game.instance.equipmentManager.UnEquip((EquipData.PartType)(byte)i);
+			Game.instance.equipmentManager.UnEquip((EquipData.PartType)i);
 		}
 	}
 

@@ -97,8 +97,8 @@ public class WorldGrid
         this.worldHeight = worldHeight;
         // A worked example: 600 units high over 10 rows gives 60-unit cells. Zero rows or columns
         // makes these infinite or NaN.
-        this.cellHeight = worldHeight / (float)rows;
-        this.cellWidth = worldWidth / (float)columns;
+        this.cellHeight = worldHeight / rows;
+        this.cellWidth = worldWidth / columns;
 
         cells = new WorldGridCell[rows * columns];
 

@@ -189,7 +189,7 @@ namespace CatQuest.GameInstance
                     // owned list so nothing stays equipped that is no longer owned.
                     for (int i = 0; i < 3; i++)
                     {
-                        Game.instance.equipmentManager.UnEquip((EquipData.PartType)(byte)i);
+                        Game.instance.equipmentManager.UnEquip((EquipData.PartType)i);
                     }
 
                     Game.instance.gameData.player.equipment.obtained.Clear();
@@ -212,7 +212,7 @@ namespace CatQuest.GameInstance
                             // A slot value of -1 means nothing was equipped there.
                             if (equip != -1)
                             {
-                                Game.instance.equipmentManager.Equip(equip, (EquipData.PartType)(byte)i);
+                                Game.instance.equipmentManager.Equip(equip, (EquipData.PartType)i);
                             }
                         }
                     }
