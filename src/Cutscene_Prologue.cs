@@ -24,8 +24,6 @@ public class Cutscene_Prologue : MonoBehaviour
     void Update()
     {
         bool pressedDown = Input.GetMouseButtonDown(0);
-        bool releasedUp = Input.GetMouseButtonUp(0);
-        bool pressed = Input.GetMouseButton(0);
 
         // A single click skips right away. Disabling the component stops any further Update calls.
         if (!skipped && pressedDown)

@@ -537,8 +537,7 @@ public class Game : MonoBehaviour {
 	void ErrorHandler(string logString, string stackTrace, LogType type) {
 		if(type == LogType.Exception || type == LogType.Error) {
 			string path = Path.Combine(Application.persistentDataPath, "error.log");
-			FileStream streamer = File.Open(path, FileMode.Append);
-			StreamWriter writer = new StreamWriter(streamer);
+			StreamWriter writer = new StreamWriter(File.Open(path, FileMode.Append));
 			
 			writer.WriteLine(string.Format("Exception {0} v{1} {2:r}", Application.productName, Application.version, DateTime.Now));
 			writer.WriteLine("Device Info");
@@ -566,8 +565,7 @@ public class Game : MonoBehaviour {
 	/// </summary>
 	void UnhandledExceptionHandler(object sender, UnhandledExceptionEventArgs args) {
 		string path = Path.Combine(Application.persistentDataPath, "error.log");
-		FileStream streamer = File.Open(path, FileMode.Append);
-		StreamWriter writer = new StreamWriter(streamer);
+		StreamWriter writer = new StreamWriter(File.Open(path, FileMode.Append));
 		
 		writer.WriteLine(string.Format("UnhandledException {0} v{1} {2:r}", Application.productName, Application.version, DateTime.Now));
 		writer.WriteLine("Device Info");

@@ -53,7 +53,6 @@ public class ItemRewardPanel : MonoBehaviour
 
 	private void Start()
   {
-    var stream = Game.gameStream;
 		arrow.rectTransform.DOLocalMoveY(-15, 0.2f).SetLoops(-1, LoopType.Yoyo);
 	}
 

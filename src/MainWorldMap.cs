@@ -104,8 +104,7 @@ public class MainWorldMap : UnityEngine.MonoBehaviour {
 								Game.instance.gameData.player.quest.currentMainQuest.Start();
 							}
 							else {
-								string questId = null;
-								questId = "MainQuest_001";
+								string questId = "MainQuest_001";
 								if (Game.instance.gameData.mew.isMewGame) {
 									questId = "MainQuest_001_Mew";
 								}

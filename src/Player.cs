@@ -506,8 +506,7 @@ public class Player : MonoBehaviour, ICombatAnimationHandler, ICombatEntity
         // direction to the move target only while the player is moving.
         worldmapData.position.Buffer(2).Subscribe(lst => {
             if (worldmapData.isMoving.Value) {
-                Vector3 localDir = moveTarget - lst[0];
-                worldmapData.facing.Value = localDir;
+                worldmapData.facing.Value = moveTarget - lst[0];
             }
         });
 
@@ -634,8 +633,6 @@ public class Player : MonoBehaviour, ICombatAnimationHandler, ICombatEntity
         }
         PlayerWorldMapData playerWorldMapData = Game.instance.gameData.player.worldmap;
         float moveSpeed = playerWorldMapData.currentMoveSpeed.Value;
-        Vector3 facing = playerWorldMapData.facing.Value;
-        bool isMoving = playerWorldMapData.isMoving.Value;
         if (canMove && !isAttacking && !isDashing) {
             // Movement is frozen during an attack or dash; the target is kept, so walking resumes
             // afterward.
@@ -921,8 +918,7 @@ public class Player : MonoBehaviour, ICombatAnimationHandler, ICombatEntity
     }
 
     private void UpdateFacing(Vector3 dir) {
-        Vector3 newMoveTarget = dir;
-        playerData.worldmap.facing.Value = newMoveTarget.normalized;
+        playerData.worldmap.facing.Value = dir.normalized;
     }
 
     public void SetAnimation() {
@@ -956,7 +952,7 @@ public class Player : MonoBehaviour, ICombatAnimationHandler, ICombatEntity
         line.SetPosition(1, newTarget);
 
         bool targeted = targetedEnemy != null;
-        Color color = line.endColor = line.startColor = targeted ?
+        line.endColor = line.startColor = targeted ?
                 Game.instance.staticGameData.values.colors.targetingLineColor :
                 Game.instance.staticGameData.values.colors.normalLineColor;
         if (moveHits > 0) {
@@ -967,7 +963,7 @@ public class Player : MonoBehaviour, ICombatAnimationHandler, ICombatEntity
             line.SetPosition(1, center);
             line2.SetPosition(0, center);
             line2.SetPosition(1, newTarget);
-            color = line2.endColor = line2.startColor = targeted ?
+            line2.endColor = line2.startColor = targeted ?
                     Game.instance.staticGameData.values.colors.blockedTargetingLineColor :
                     Game.instance.staticGameData.values.colors.blockedLineColor; 
         } else {

@@ -22,8 +22,6 @@ public class PlayerSaveObject
 
     public void Patch()
     {
-        var version = this.version;
-
         switch (version)
         {
             case Version:

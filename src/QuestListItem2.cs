@@ -153,8 +153,6 @@ public class QuestListItem2 : MonoBehaviour
         exp.text = quest.reward.exp.ToString();
         expGroup.SetActive(quest.reward.exp > 0);
 
-        int playerLv = Game.instance.gameData.player.progression.level.Value;
-
         // This colour is set by the level requirement and is replaced with green below for
         // completed quests.
         questLevel.color = (quest.isLevelPrereqMet) ?
