@@ -9,7 +9,7 @@ using CatQuest.Data.Static;
 public class EquipmentManager : MonoBehaviour {
 	public const string DATA_PATH = "Data/CSV/equipments";
 
-	const int PART_COUNT = 3;
+	public const int PART_COUNT = 3;
 
 	// What each slot's piece added to hp, attack, defence and magic, so exactly that is taken
 	// away again even if the piece's level changed meanwhile.

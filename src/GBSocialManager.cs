@@ -174,7 +174,7 @@ public class GBSocialManager : MonoBehaviour {
         Debug.Log("GBSocialManager::SetupAchievementEvents");
 
         Game.instance.gameData.player.progression.level.Subscribe(v => {
-            int max = achMax[0];
+            int max = achMax[(int)AchievementId.Level99];
             // Clamping keeps the reported percentage within 0 to 100.
             v = Mathf.Clamp(v, 0, max);
             if(v <= max)
@@ -182,7 +182,7 @@ public class GBSocialManager : MonoBehaviour {
         });
 
         Game.instance.gameData.player.meta.cavesCompleted.ObserveCountChanged().Subscribe(v => {
-                int max = achMax[1];
+                int max = achMax[(int)AchievementId.ClearAllDungeons];
                 v = Mathf.Clamp(v, 0, max);
                 if(v <= max)
                     ReportProgress(AchievementId.ClearAllDungeons, ((double)v / (double)max) * 100.0);
@@ -192,13 +192,13 @@ public class GBSocialManager : MonoBehaviour {
         // questManager, instead of using the emitted count.
         Game.instance.gameData.player.meta.questsCompleted.ObserveCountChanged().Subscribe(e => {
                 {
-                    int max = achMax[2];
+                    int max = achMax[(int)AchievementId.CompleteAllMQ];
                     int v = Game.instance.questManager.GetMainQuestsCompletedCount();
                     v = Mathf.Clamp(v, 0, max);
                     if(v <= max)
                         ReportProgress(AchievementId.CompleteAllMQ, ((double)v / (double)max) * 100.0);
 
-                    max = achMax[3];
+                    max = achMax[(int)AchievementId.CompleteAllSQ];
                     v = Game.instance.questManager.GetSideQuestsCompletedCount();
                     v = Mathf.Clamp(v, 0, max);
                     if(v <= max)
@@ -207,14 +207,14 @@ public class GBSocialManager : MonoBehaviour {
         });
 
         Game.instance.gameData.player.skills.obtained.ObserveCountChanged().Subscribe(v => {
-            int max = achMax[4];
+            int max = achMax[(int)AchievementId.ObtainedAllSkills];
             v = Mathf.Clamp(v, 0, max);
             if(v <= max)
                 ReportProgress(AchievementId.ObtainedAllSkills, ((double)v / (double)max) * 100.0);
         });
 
         Game.instance.gameData.player.equipment.obtained.ObserveCountChanged().Subscribe(v => {
-            int max = achMax[5];
+            int max = achMax[(int)AchievementId.ObtainedAllEquipments];
             v = Mathf.Clamp(v, 0, max);
             if(v <= max)
                 ReportProgress(AchievementId.ObtainedAllEquipments, ((double)v / (double)max) * 100.0);
@@ -231,7 +231,7 @@ public class GBSocialManager : MonoBehaviour {
         });
 
         Game.instance.gameData.player.meta.monumentsVisited.ObserveCountChanged().Subscribe(v => {
-            int max = achMax[6];
+            int max = achMax[(int)AchievementId.VisitedAllMonuments];
             v = Mathf.Clamp(v, 0, max);
             if(v <= max) {
             }

@@ -17,8 +17,6 @@ public class SaveManager : MonoBehaviour {
 	public const string MEW_SAVE_FILE_NAME = "save_mew.json";
 	public const string PLAYER_SAVE_FILE_NAME = "player.json";
 
-	const int PART_COUNT = 3;
-
 	#endregion
 
 	#region Private Variables
@@ -285,7 +283,7 @@ public class SaveManager : MonoBehaviour {
 				player.equipment.obtained[piece.id] = new Equipment(piece.id, piece.level);
 			}
 		}
-		for(int i = 0; i < saveObject.equipmentEquipped.Length && i < PART_COUNT; i++) {
+		for(int i = 0; i < saveObject.equipmentEquipped.Length && i < EquipmentManager.PART_COUNT; i++) {
 			if(saveObject.equipmentEquipped[i] != -1) {
 				Game.instance.equipmentManager.Equip(saveObject.equipmentEquipped[i], (EquipData.PartType)i);
 			}
@@ -339,7 +337,7 @@ public class SaveManager : MonoBehaviour {
 	}
 
 	void UnEquipAll() {
-		for(int i = 0; i < PART_COUNT; i++) {
+		for(int i = 0; i < EquipmentManager.PART_COUNT; i++) {
 			Game.instance.equipmentManager.UnEquip((EquipData.PartType)i);
 		}
 	}

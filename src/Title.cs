@@ -110,7 +110,7 @@ public class Title : MonoBehaviour
                     Game.instance.gameData.player.currency.gold.Value = so.gold;
 
                     // unequip all
-                    for(byte i = 0; i < 3; i++)
+                    for(byte i = 0; i < EquipmentManager.PART_COUNT; i++)
                     {
                         Game.instance.equipmentManager.UnEquip((CatQuest.Data.Static.EquipData.PartType)i);
                     }

@@ -187,7 +187,7 @@ namespace CatQuest.GameInstance
 
                     // Unequips the three slots, by part type index 0 to 2, before clearing the
                     // owned list so nothing stays equipped that is no longer owned.
-                    for (int i = 0; i < 3; i++)
+                    for (int i = 0; i < EquipmentManager.PART_COUNT; i++)
                     {
                         Game.instance.equipmentManager.UnEquip((EquipData.PartType)i);
                     }

@@ -98,7 +98,7 @@ namespace CatQuest.UI
 				case InventoryItemData.Category.Collectible:
 					return SpriteLoader.Get("Sprites/ui", "UI_collectible_" + item.typeId.ToString("00"));
 				default:
-					return SpriteLoader.Get("Sprites/ui", "UI_skill_" + item.typeId.ToString("00"));
+					return SpriteLoader.Get(SkillManager.ICON_SHEET, "UI_skill_" + item.typeId.ToString("00"));
 			}
 		}
 	}
