@@ -49,7 +49,7 @@ public class SceneStackManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// color is the colour of the fade around the change, which this scene set-up has no image for.
+	/// color is the colour of the fade around the change; it is not used.
 	/// </summary>
 	public void ChangeScene(string name, Color? color = null, Action<float> progress = null) {
 		SceneInfo info = GetSceneInfo(name);
