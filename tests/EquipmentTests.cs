@@ -5,7 +5,7 @@ using P = CatQuest.Data.Static.EquipData.PartType;
 
 public class EquipmentTests
 {
-	// Issue 15 flow: a better piece in the same part replaces the first; unequip goes back to base.
+	// A better piece in the same part replaces the first; unequip goes back to base.
 	[Fact]
 	public void BetterPieceReplacesTheFirstAndUnequipRestoresBase()
 	{

@@ -10,7 +10,7 @@ public class SaveTests
 {
 	internal static string F(string file) { return Path.Combine(Application.persistentDataPath, file); }
 
-	// Issue 6 flow: a level-up writes the save and its cloud copy; a new start finds it and LoadSavedGame restores it.
+	// A level-up writes the save and its cloud copy; a new start finds it and LoadSavedGame restores it.
 	[Fact]
 	public void LevelUpSavesAndANewStartLoadsItBack()
 	{

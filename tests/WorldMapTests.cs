@@ -23,7 +23,7 @@ public class WorldMapTests
 
 	static float CamZ() { return Game.instance.worldCamera.transform.localPosition.z; }
 
-	// Issue 10 flow: a new game reaches the world map, pans, wakes and runs MainQuest_001.
+	// A new game reaches the world map, pans, wakes and runs MainQuest_001.
 	[Fact]
 	public void NewGamePansThenWakesIntoFirstQuest()
 	{
@@ -150,7 +150,7 @@ public class WorldMapTests
 		return town;
 	}
 
-	// Issue 10 board: stamped completed quests, red unmet levels, select -> abandon layout -> abandon, empty board, close.
+	// Town board: stamped completed quests, red unmet levels, select -> abandon layout -> abandon, empty board, close.
 	[Fact]
 	public void TownBoardSelectsAndAbandonsSideQuest()
 	{
